@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members beyond UIBase.
+/// </summary>
+public class LanguageItem : UIBase {
+}

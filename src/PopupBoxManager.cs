@@ -1,0 +1,122 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Singleton front for popup dialogs; each dialog kind is loaded once under PopupBoxRoot and
+/// reused.
+/// </summary>
+public class PopupBoxManager : SingleBase<PopupBoxManager>
+{
+    private PopupBoxRoot _popupBoxRoot;
+
+    private PopupBoxYesUI _popupBoxYesUi;
+    private PopupBoxYesOrNoUI _popupBoxYesOrNoUi;
+    private PopupBoxTipUI _popupBoxTips;
+
+    /// <summary>
+    /// Opens the root view on first access, so merely reading this can bring the root on screen.
+    /// </summary>
+    private PopupBoxRoot PopupBoxRoot
+    {
+        get
+        {
+            if (_popupBoxRoot == null)
+            {
+                _popupBoxRoot = UIManager.getInstance.Open<PopupBoxRoot>();
+            }
+
+            return _popupBoxRoot;
+        }
+    }
+
+    /// <summary>
+    /// The root is opened on every call, not just the first, so it is shown again and layered above
+    /// whatever is on top.
+    /// </summary>
+    public static void Show(PopupBoxData data)
+    {
+        UIManager.getInstance.Open<PopupBoxRoot>();
+        getInstance.ShowPopupBox(data);
+    }
+
+    public static void ShowTip(string text)
+    {
+        UIManager.getInstance.Open<PopupBoxRoot>();
+        getInstance.ShowTips(text);
+    }
+
+    /// <summary>
+    /// Closes the dialog of the given type and then the whole root, which also hides any other
+    /// dialog or tip shown under it.
+    /// </summary>
+    public static void Close(PopupBoxType type)
+    {
+        if (getInstance.PopupBoxRoot == null)
+        {
+            return;
+        }
+
+        getInstance.ClosePopupBox(type);
+        UIManager.getInstance.Close<PopupBoxRoot>();
+    }
+
+    private void ShowTips(string text)
+    {
+        if (_popupBoxTips == null)
+        {
+            _popupBoxTips = UIManager.getInstance.LoadView<PopupBoxTipUI>(PopupBoxRoot.transform);
+        }
+
+        _popupBoxTips.Open(text);
+    }
+
+    /// <summary>
+    /// Types other than Yes and YesOrNo are ignored and nothing is shown.
+    /// </summary>
+    private void ShowPopupBox(PopupBoxData data)
+    {
+        switch (data.PopupBoxType)
+        {
+            case PopupBoxType.Yes:
+                if (_popupBoxYesUi == null)
+                {
+                    _popupBoxYesUi = UIManager.getInstance.LoadView<PopupBoxYesUI>(PopupBoxRoot.transform);
+                }
+
+                _popupBoxYesUi.Open(data);
+                break;
+            case PopupBoxType.YesOrNo:
+                if (_popupBoxYesOrNoUi == null)
+                {
+                    _popupBoxYesOrNoUi = UIManager.getInstance.LoadView<PopupBoxYesOrNoUI>(PopupBoxRoot.transform);
+                }
+
+                _popupBoxYesOrNoUi.Open(data);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Closing a dialog that was never loaded is a no-op.
+    /// </summary>
+    private void ClosePopupBox(PopupBoxType type)
+    {
+        switch (type)
+        {
+            case PopupBoxType.Yes:
+                if (_popupBoxYesUi != null)
+                {
+                    UIManager.getInstance.Close<PopupBoxYesUI>();
+                }
+
+                break;
+            case PopupBoxType.YesOrNo:
+                if (_popupBoxYesOrNoUi != null)
+                {
+                    UIManager.getInstance.Close<PopupBoxYesOrNoUI>();
+                }
+
+                break;
+        }
+    }
+}
