@@ -10,7 +10,7 @@ public class DownloadGameConfig : SingleBase<DownloadGameConfig>
 
     public void DownloadConfig()
     {
-        TaskManager.TaskManager.CreateTask(YieldDownload()).Start();
+        TaskManager.CreateTask(YieldDownload()).Start();
     }
 
     IEnumerator YieldDownload()

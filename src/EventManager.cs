@@ -35,7 +35,7 @@ public static class EventManager
         }
     }
 
-    public static void Call(string key, object data)
+    public static void Call(string key, object data = null)
     {
         if (mEventDic.ContainsKey(key) && mEventDic[key] != null)
         {

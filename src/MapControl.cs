@@ -1,7 +1,7 @@
 using DG.Tweening;
 using System.Collections.Generic;
 using System.Linq;
-using TaskManager;
+using static TaskManager;
 using UnityEngine;
 
 /// <summary>
@@ -61,7 +61,7 @@ public class MapControl : SingletonMono<MapControl> {
         // Leapfrog: once the player is within 105 units of the current piece's end, the other
         // piece is moved to start right where this one ends, so the ground never runs out with
         // only two pieces.
-        if (PlayerPoint != null && PlayerControl.Instance.ActorState == ActorState.Idle) {
+        if (PlayerPoint != null && PlayerControl.Instance.ActorState == ActorState.Run) {
             MapItem map = GetMapItem(true);
             Vector3 npos = map.transform.position;
             float dFoward = GetPlayerByMapDistance(map, true);
@@ -87,7 +87,7 @@ public class MapControl : SingletonMono<MapControl> {
     private void CheckSceneScroll() {
         float m_speed = 0;
         ActorState pState = PlayerControl.Instance.ActorState;
-        if (pState == ActorState.Idle) {
+        if (pState == ActorState.Run) {
             float ActorRunSpeed = PlayerControl.Instance.ActorRunSpeed;
             m_speed = ActorRunSpeed * Time.deltaTime * -1;
             for (int i = 0; i < MapArray.Length; i++) {

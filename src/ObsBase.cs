@@ -112,6 +112,12 @@ public class ObsBase : MonoBehaviour {
     private void Update() {
         Move();
     }
+    private void OnTriggerEnter(Collider other) {
+        // Only an obstacle in play (after Init, not yet hit) reports the ball or its children.
+        if (isMove && !IsDie && other.transform.IsChildOf(PlayerControl.Instance.BallPoint)) {
+            EventManager.Call("OnTriggerObs", this);
+        }
+    }
     /// <summary>
     /// Turns off movement and the collider, returns the obstacle to the pool, then plays the sound,
     /// the explosion and the price label at its position.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using TaskManager;
+using static TaskManager;
 
 public class ReStartUI: UIBase
 {
@@ -58,7 +58,7 @@ public class ReStartUI: UIBase
         {
             // The task is created once and reused, so a second restart click starts the same
             // countdown task rather than a new one.
-            task = TaskManager.TaskManager.CreateTask(YieldClose());
+            task = TaskManager.CreateTask(YieldClose());
         }
         task.Start();
         // The screen is closed right after starting the task; the countdown keeps running and ends

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SK;
 /// <summary>
 /// 用来跟Android进行交互的通讯类
 /// </summary>

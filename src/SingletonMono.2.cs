@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// MonoSingleton
 /// </summary>
-public class SingletonMono<T> : MonoBehaviour where T : SingletonMono<T> {
+public class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T> {
     private static T _Instance;
 
     /// <summary>

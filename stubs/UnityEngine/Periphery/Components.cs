@@ -1,0 +1,89 @@
+// Unity engine stand-in (plain, not the real engine): Renderer, MeshRenderer, Animator,
+// AudioSource, Rigidbody, HingeJoint, GUIText. They record their state; nothing is drawn or heard.
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        // The material this renderer made its own by reading `material` (not copied by Instantiate).
+        static readonly ConditionalWeakTable<Renderer, Material> own = new ConditionalWeakTable<Renderer, Material>();
+
+        public bool enabled = true;
+        public Material sharedMaterial;
+
+        // As Unity: reading gives this renderer its own copy of the shared material, once.
+        public Material material
+        {
+            get
+            {
+                Material m;
+                if (!own.TryGetValue(this, out m) || m != sharedMaterial)
+                {
+                    m = sharedMaterial == null ? new Material() : new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" };
+                    sharedMaterial = m;
+                    own.AddOrUpdate(this, m);
+                }
+                return m;
+            }
+            set { sharedMaterial = value; }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class Animator : Behaviour
+    {
+        public float speed = 1f;
+
+        // Not Unity API: the state last passed to Play.
+        public string CurrentState { get; private set; }
+
+        public void Play(string stateName)
+        {
+            CurrentState = stateName;
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop;
+        public bool mute;
+        public float volume = 1f;
+
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = clip != null;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public bool isKinematic;
+        public bool useGravity = true;
+    }
+
+    public class HingeJoint : Component
+    {
+        public Rigidbody connectedBody;
+    }
+
+    public class GUIText : Behaviour
+    {
+        public string text = "";
+    }
+}

@@ -1,0 +1,66 @@
+// Unity engine stand-in (plain, not the real engine): Input, Touch, TouchPhase, KeyCode.
+// The host sets the input through Host (MousePosition, SetTouch, MouseButtonDown, KeyDown).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began, Moved, Stationary, Ended, Canceled
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        RightArrow = 275,
+        LeftArrow = 276
+    }
+
+    public struct Touch
+    {
+        public int fingerId;
+        public Vector2 position;
+        public Vector2 deltaPosition;
+        public TouchPhase phase;
+    }
+
+    public static class Input
+    {
+        internal static TouchPhase? touchPhase;
+        internal static bool mouseDown;
+        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        internal static Vector3 lastMousePosition;
+
+        public static Vector3 mousePosition { get; internal set; }
+
+        public static int touchCount
+        {
+            get { return touchPhase.HasValue ? 1 : 0; }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            if (index >= touchCount)
+            {
+                throw new System.ArgumentException("Index out of bounds.");
+            }
+            Vector3 delta = mousePosition - lastMousePosition;
+            return new Touch
+            {
+                phase = touchPhase.Value,
+                position = mousePosition,
+                deltaPosition = delta
+            };
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return button == 0 && mouseDown;
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return keysDown.Contains(key);
+        }
+    }
+}
