@@ -29,7 +29,7 @@ public static class SceneSetup
         gameApp.UIRoot = root.transform;
         gameApp.UICamera = uiCamera.AddComponent<Camera>();
         gameApp.fontText = Node("FontText", app.transform, Vector3.zero).AddComponent<Text>();
-        gameApp.GuideAnimationDuration = 5f;
+        gameApp.GuideAnimationDuration = 10f;
         gameApp.ListDontDestroyObj.Add(root);
         gameApp.ListDontDestroyObj.Add(uiCamera);
         app.SetActive(true);

@@ -113,8 +113,7 @@ public class ObsBase : MonoBehaviour {
         Move();
     }
     private void OnTriggerEnter(Collider other) {
-        // Only an obstacle in play (after Init, not yet hit) reports the ball or its children.
-        if (isMove && !IsDie && other.transform.IsChildOf(PlayerControl.Instance.BallPoint)) {
+        if (!IsDie && other.transform.IsChildOf(PlayerControl.Instance.BallPoint)) {
             EventManager.Call("OnTriggerObs", this);
         }
     }

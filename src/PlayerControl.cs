@@ -171,6 +171,7 @@ public class PlayerControl : SingletonMono<PlayerControl> {
 
     // 切换角色状态
     public void ChangeActorState(ActorState actorState) {
+        bool fromAction = ActorState == ActorState.Action;
         ActorState = actorState;
         switch (actorState) {
             // 待机状态
@@ -203,8 +204,12 @@ public class PlayerControl : SingletonMono<PlayerControl> {
                 break;
             // 超级返回
             case ActorState.SuperBack:
-                // SuperBack keeps MoveDistance and backMaxDistance as they are, without the reset
-                // that Back performs.
+                // From the forward leg it returns over the distance travelled, as Back does; during
+                // Back it keeps MoveDistance and backMaxDistance as they are.
+                if (fromAction) {
+                    backMaxDistance = MoveDistance;
+                    MoveDistance = 0;
+                }
                 IsMove = true;
                 superBackDelay = 0;
                 break;
