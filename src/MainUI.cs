@@ -396,9 +396,9 @@ public class MainUI : UIBase
     {
         picLevelSliderVlaue.fillAmount = 0;
         AddExp(allAddExp);
-        // Labels are set from NextLevel read after AddExp has run.
-        lblPlayerCurrLevel.text = SingleBase<PlayerInfo>.getInstance.NextLevel.ToString();
-        lblPlayerNextLevel.text = (SingleBase<PlayerInfo>.getInstance.NextLevel + 1).ToString();
+        // Labels are set from CurrLevel and NextLevel read after AddExp has run.
+        lblPlayerCurrLevel.text = SingleBase<PlayerInfo>.getInstance.CurrLevel.ToString();
+        lblPlayerNextLevel.text = SingleBase<PlayerInfo>.getInstance.NextLevel.ToString();
     }
 
     void AddExp(double addExp)
