@@ -188,6 +188,7 @@ public class PlayerControl : SingletonMono<PlayerControl> {
                 // Distance is read from PlayerInfo at launch, so upgrades bought mid-run take
                 // effect only on the next one.
                 maxDistance = PlayerInfo.MaxDistance;
+                listTriggerObs.Clear();
                 // 角色移动状态为真
                 IsMove = true;
                 MoveDistance = 0;

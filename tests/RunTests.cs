@@ -205,6 +205,20 @@ public class RunTests
     }
 
     [Fact]
+    public void EachResultCountsOnlyItsOwnRunsHits()
+    {
+        CommandRunner game = AtMenu(NewDir());
+        for (int run = 0; run < 2; run++)
+        {
+            float hits = 0;
+            RunToResult(game, () => hits = Math.Max(hits, Player.TriggerCount));
+            Assert.InRange(Player.listTriggerObs.Count, 0, (int)hits);
+            game.Run("click btnCollect");
+            Until(game, Shown<MainUI>, 10, () => game.Run("click btnCollect"));
+        }
+    }
+
+    [Fact]
     public void GoldenHitsFillTheBarAndStartTheGoldenStretch()
     {
         CommandRunner game = AtMenu(NewDir());

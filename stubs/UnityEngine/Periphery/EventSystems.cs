@@ -31,11 +31,6 @@ namespace UnityEngine.EventSystems
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
-    {
-        void OnDrag(PointerEventData eventData);
-    }
-
     public interface IEndDragHandler : IEventSystemHandler
     {
         void OnEndDrag(PointerEventData eventData);
@@ -54,12 +49,10 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll,
-        UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
+        PointerDown, PointerUp
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
-        IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -69,7 +62,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -101,26 +94,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerUp(PointerEventData eventData)
         {
             Execute(EventTriggerType.PointerUp, eventData);
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.PointerClick, eventData);
-        }
-
-        public virtual void OnBeginDrag(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.BeginDrag, eventData);
-        }
-
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.Drag, eventData);
-        }
-
-        public virtual void OnEndDrag(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.EndDrag, eventData);
         }
     }
 }

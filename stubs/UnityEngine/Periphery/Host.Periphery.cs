@@ -95,7 +95,6 @@ namespace UnityEngine
                 {
                     ExecuteHierarchy<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
                 }
-                ExecuteHierarchy<IDragHandler>(go, h => h.OnDrag(data));
                 Frame(1f / 60f);
             }
             ExecuteHierarchy<IEndDragHandler>(go, h => h.OnEndDrag(data));
