@@ -158,7 +158,8 @@ public class AdTests
         int multiple = Multiple(Label<OffLineUI>("lblMultiple"));
         string printed = game.Run("click OffLineUI(Clone)/btnVideo") + game.Run("wait 3.5");
         Assert.Contains("OffLineReward_Complete", printed);
-        Assert.InRange(Gold, 100.0 * multiple, 100.0 * multiple + 1);
+        // A second or two may pass between the quit and the start, each worth 1/6 of a dollar.
+        Assert.InRange(Gold, 100.0 * multiple, 100.5 * multiple);
         Assert.False(View<OffLineUI>().gameObject.activeSelf);
     }
 
