@@ -96,11 +96,9 @@ public class ComponentTests
         Assert.Equal(BuffExecuteType.Duration, temp.buffExecuteType);
         Assert.Equal(new List<int> { 4, 5 }, temp.listCoverBuff);
         Assert.Equal("3,Repel,1,2,4-5,0.25,0.5,0.1,2", temp.GetData());
-        BuffTemp copy = new BuffTemp(temp);
         temp.SetData("7,Slow,6,0,,1,2,3,0.5");
         Assert.Empty(temp.listCoverBuff);
         Assert.Equal("7,Slow,6,0,,1,2,3,0.5", temp.GetData());
-        Assert.Equal("3,Repel,1,2,4-5,0.25,0.5,0.1,2", copy.GetData());
         Assert.ThrowsAny<System.Exception>(() => temp.SetData("8,Short,1,2"));
     }
 

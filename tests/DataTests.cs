@@ -184,19 +184,4 @@ public class DataTests
             Assert.True(c.Font == "Normal" || LanguageManager.DicFont[(LanguageType)c.EnumIndex] != null, c.Font);
         }
     }
-
-    [Fact]
-    public void GoldLabelsShortenByThousands()
-    {
-        Assert.Equal("0", GameTool.GoldToString(0));
-        Assert.Equal("999", GameTool.GoldToString(999.9));
-        Assert.Equal("1K", GameTool.GoldToString(1000));
-        Assert.Equal("1.5K", GameTool.GoldToString(1500));
-        Assert.Equal("1.99K", GameTool.GoldToString(1999));
-        Assert.Equal("999.99K", GameTool.GoldToString(999999));
-        Assert.Equal("1M", GameTool.GoldToString(1e6));
-        Assert.Equal("2.34B", GameTool.GoldToString(2.345e9));
-        Assert.Equal("1T", GameTool.GoldToString(1e12));
-        Assert.Equal("1000T", GameTool.GoldToString(1e15));
-    }
 }

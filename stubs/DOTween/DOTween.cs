@@ -172,7 +172,7 @@ namespace DG.Tweening
 
         // Shakes the camera's local position in its X-Y plane, fading out, then puts it back.
         public static Tweener DOShakePosition(this Camera target, float duration, float strength = 3f,
-            int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+            int vibrato = 10, float randomness = 90f)
         {
             Transform t = target.transform;
             Vector3 from = Vector3.zero;
@@ -184,7 +184,7 @@ namespace DG.Tweening
                     return;
                 }
                 float angle = UnityEngine.Random.Range(0f, 2f * (float)Math.PI);
-                float size = strength * (fadeOut ? 1f - e : 1f);
+                float size = strength * (1f - e);
                 t.localPosition = from + t.localRotation * new Vector3((float)Math.Cos(angle), (float)Math.Sin(angle), 0f) * size;
             });
         }

@@ -1,5 +1,5 @@
 // Unity engine stand-in (plain, not the real engine): Instantiate's copy. As Unity's serializer,
-// it copies what Unity serializes: public and [SerializeField] fields of scripts, the state of
+// it copies what Unity serializes: public fields of scripts, the state of
 // engine components; references into the copied hierarchy point at the copies; the rest keeps
 // the values a new instance starts with. Delegates (runtime listeners) are not copied.
 using System;
@@ -15,19 +15,13 @@ namespace UnityEngine
     {
         static readonly object Skip = new object();
 
-        internal static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
+        internal static Object Clone(Object original, bool placed, Vector3 position, Quaternion rotation)
         {
             if (original == null)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                Object copy = original.ShallowCopy();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CloneTree(source, null, map);
             foreach (KeyValuePair<object, object> pair in map.ToArray())
@@ -39,17 +33,12 @@ namespace UnityEngine
             }
             root.name = source.name + "(Clone)";
             Transform t = root.transform;
-            if (parent != null)
-            {
-                t.m_Parent = parent;
-                parent.children.Add(t);
-            }
             if (placed)
             {
                 t.position = position;
                 t.rotation = rotation;
             }
-            else if (parent == null)
+            else
             {
                 t.position = source.transform.position;
                 t.rotation = source.transform.rotation;
@@ -94,7 +83,7 @@ namespace UnityEngine
                 return false;
             }
             return f.DeclaringType.Assembly == typeof(Object).Assembly
-                || (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly;
+                || f.IsPublic && !f.IsInitOnly;
         }
 
         static void CopyFields(object from, object to, Dictionary<object, object> map, int depth)

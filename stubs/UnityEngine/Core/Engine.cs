@@ -369,16 +369,11 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static int frameCount { get; internal set; }
-        public static float time { get { return (float)Engine.time; } }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -388,7 +383,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -403,13 +398,12 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        // null and unknown yields wait one frame; WaitForSeconds scaled time; the others until done.
+        // null and unknown yields wait one frame; WaitForSeconds scaled time; AsyncOperation until done.
         internal bool Ready()
         {
             object w = waitFor;
             bool ready = w is WaitForSeconds ? Engine.time + 1e-5 >= waitUntil
                 : w is AsyncOperation ? ((AsyncOperation)w).isDone
-                : w is Coroutine ? ((Coroutine)w).done
                 : true;
             if (ready)
             {
@@ -420,7 +414,7 @@ namespace UnityEngine
     }
 
     // Finishes after `frames` frames, progress rising to 1, then runs its completion.
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         readonly int frames;
         int step;
@@ -439,7 +433,7 @@ namespace UnityEngine
             Engine.operations.Add(this);
         }
 
-        public virtual float progress { get { return m_Progress; } }
+        public float progress { get { return m_Progress; } }
         public virtual bool isDone { get { return m_Done; } }
 
         internal void Advance()

@@ -76,12 +76,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                if (GetComponent(req.m_Type0) == null)
                 {
-                    if (t != null && GetComponent(t) == null)
-                    {
-                        AddComponent(t);
-                    }
+                    AddComponent(req.m_Type0);
                 }
             }
             // UI components live on a RectTransform, as in Unity.
@@ -122,29 +119,29 @@ namespace UnityEngine
             return components.OfType<T>().ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+            return GetComponentsInChildren<T>().FirstOrDefault();
         }
 
-        // Depth first, this object first; inactive objects only when asked (templates count as active).
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        // Depth first, this object first; active objects only (templates count as active).
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
-            Collect(this, includeInactive, found);
+            Collect(this, found);
             return found.ToArray();
         }
 
-        static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
+        static void Collect<T>(GameObject go, List<T> found)
         {
-            if (!includeInactive && !go.activeSelf)
+            if (!go.activeSelf)
             {
                 return;
             }
             found.AddRange(go.components.OfType<T>());
             foreach (Transform child in go.transform.children)
             {
-                Collect(child.gameObject, includeInactive, found);
+                Collect(child.gameObject, found);
             }
         }
 
@@ -171,12 +168,12 @@ namespace UnityEngine
         }
 
         // Calls the method on every MonoBehaviour of this object that has it (any visibility).
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName, object value)
         {
             bool received = false;
             foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
             {
-                received |= value == null ? Engine.Call(mb, methodName) || Engine.Call(mb, methodName, new object[] { null }) : Engine.Call(mb, methodName, value);
+                received |= Engine.Call(mb, methodName, value);
             }
             if (!received)
             {

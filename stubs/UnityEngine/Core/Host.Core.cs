@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
 
-        public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string ResourcesRoot { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         // Scaled delta time of the frame; DOTween's stand-in ticks here.
         public static event Action<float> AfterUpdate;
@@ -56,7 +56,6 @@ namespace UnityEngine
             scenes.Clear();
             Resources.cache.Clear();
             Physics.touching.Clear();
-            ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
             ResetPeriphery();
         }
     }

@@ -22,13 +22,12 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
         internal override bool Box(out Vector3 min, out Vector3 max)
         {
             Transform t = transform;
-            Vector3 c = t.TransformPoint(center);
+            Vector3 c = t.position;
             Vector3 s = Vector3.Scale(size, t.lossyScale) * 0.5f;
             Quaternion r = t.rotation;
             Vector3 ax = r * new Vector3(s.x, 0, 0), ay = r * new Vector3(0, s.y, 0), az = r * new Vector3(0, 0, s.z);
@@ -60,7 +59,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
     }
 
@@ -161,7 +159,7 @@ namespace UnityEngine
                 if (!miss && (hitInfo.collider == null || near < best))
                 {
                     best = near;
-                    hitInfo = new RaycastHit { collider = c, distance = near, point = ray.GetPoint(near) };
+                    hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(near) };
                 }
             }
             return hitInfo.collider != null;

@@ -25,11 +25,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return (T)Load(path, typeof(T));
@@ -79,10 +74,10 @@ namespace UnityEngine
             switch (ext)
             {
                 case ".prefab": return typeof(GameObject);
-                case ".json": case ".txt": case ".bytes": return typeof(TextAsset);
-                case ".png": case ".jpg": return wanted == typeof(Sprite) ? typeof(Sprite) : typeof(Texture2D);
-                case ".wav": case ".mp3": case ".ogg": return typeof(AudioClip);
-                case ".ttf": case ".otf": return typeof(Font);
+                case ".json": case ".txt": return typeof(TextAsset);
+                case ".png": return wanted == typeof(Sprite) ? typeof(Sprite) : typeof(Texture2D);
+                case ".wav": return typeof(AudioClip);
+                case ".ttf": return typeof(Font);
                 case ".mat": return typeof(Material);
                 default: return null;
             }
@@ -235,19 +230,11 @@ namespace UnityEngine
             }
             if (type == typeof(Vector3))
             {
-                return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
-            }
-            if (type == typeof(Quaternion))
-            {
-                return Quaternion.Euler(n[0], n[1], n[2]);
+                return new Vector3(n[0], n[1], n[2]);
             }
             if (type == typeof(Color))
             {
-                return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
-            }
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                return Resources.Load(v, type);
+                return new Color(n[0], n[1], n[2], n[3]);
             }
             return System.Convert.ChangeType(v, type, inv);
         }

@@ -16,7 +16,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return m_Parent; }
-            set { SetParent(value); }
         }
 
         public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
@@ -40,9 +39,8 @@ namespace UnityEngine
 
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { set { m_LocalRotation = Quaternion.Euler(value); } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         // Parent matrix chain: parent * translate * rotate * scale.
         public Vector3 TransformPoint(Vector3 p)

@@ -9,33 +9,12 @@ namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        // The Java-side object (or a Type, whose static members are used).
+        // The Java-side object.
         internal object target;
 
         internal AndroidJavaObject(object target)
         {
             this.target = target;
-        }
-
-        // Made by the registered class: a Func<object[], object> factory, or a Type's constructor.
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            object cls = Lookup(className);
-            object[] a = Unwrap(args);
-            Func<object[], object> factory = cls as Func<object[], object>;
-            Type type = cls as Type;
-            if (factory != null)
-            {
-                target = factory(a);
-            }
-            else if (type != null)
-            {
-                target = Activator.CreateInstance(type, a);
-            }
-            else
-            {
-                throw new Exception("java.lang.NoSuchMethodError: no constructor of " + className);
-            }
         }
 
         internal static object Lookup(string className)
@@ -60,27 +39,18 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName)
         {
-            Type type = target as Type ?? target.GetType();
-            object instance = target is Type ? null : target;
-            const BindingFlags flags = BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance;
-            FieldInfo f = type.GetField(fieldName, flags);
-            if (f != null)
-            {
-                return Convert<T>(f.GetValue(f.IsStatic ? null : instance));
-            }
-            PropertyInfo p = type.GetProperty(fieldName, flags);
-            if (p == null)
+            FieldInfo f = target.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.Instance);
+            if (f == null)
             {
                 throw new Exception("java.lang.NoSuchFieldError: " + fieldName);
             }
-            return Convert<T>(p.GetValue(p.GetMethod.IsStatic ? null : instance));
+            return Convert<T>(f.GetValue(target));
         }
 
         object Invoke(string methodName, object[] args)
         {
             object[] a = Unwrap(args);
-            Type type = target as Type ?? target.GetType();
-            MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance)
+            MethodInfo m = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(x => x.Name == methodName && Fits(x.GetParameters(), a));
             if (m == null)
             {
@@ -88,7 +58,7 @@ namespace UnityEngine
             }
             try
             {
-                return m.Invoke(m.IsStatic ? null : target, a);
+                return m.Invoke(target, a);
             }
             catch (TargetInvocationException e)
             {

@@ -12,15 +12,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D()
-        {
-        }
-
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public class Sprite : Object
@@ -48,24 +39,14 @@ namespace UnityEngine
     {
         public string text { get; private set; }
 
-        public TextAsset() : this("")
-        {
-        }
-
         public TextAsset(string text)
         {
             this.text = text;
-        }
-
-        public override string ToString()
-        {
-            return text;
         }
     }
 
     public class Material : Object
     {
-        public Color color = Color.white;
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
         public Material()
@@ -75,14 +56,7 @@ namespace UnityEngine
         public Material(Material source)
         {
             name = source.name;
-            color = source.color;
             offsets = new Dictionary<string, Vector2>(source.offsets);
-        }
-
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
         }
 
         public void SetTextureOffset(string name, Vector2 value)

@@ -9,7 +9,6 @@ namespace UnityEngine
         // The material this renderer made its own by reading `material` (not copied by Instantiate).
         static readonly ConditionalWeakTable<Renderer, Material> own = new ConditionalWeakTable<Renderer, Material>();
 
-        public bool enabled = true;
         public Material sharedMaterial;
 
         // As Unity: reading gives this renderer its own copy of the shared material, once.
@@ -38,12 +37,8 @@ namespace UnityEngine
     {
         public float speed = 1f;
 
-        // Not Unity API: the state last passed to Play.
-        public string CurrentState { get; private set; }
-
         public void Play(string stateName)
         {
-            CurrentState = stateName;
         }
     }
 
@@ -51,22 +46,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool mute;
-        public float volume = 1f;
-
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = clip != null;
         }
 
-        public void Stop()
-        {
-            isPlaying = false;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        public void PlayOneShot(AudioClip clip)
         {
         }
     }
@@ -74,7 +59,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
     }
 
     public class HingeJoint : Component

@@ -7,31 +7,27 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IBeginDragHandler : IEventSystemHandler
+    public interface IBeginDragHandler
     {
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IEndDragHandler : IEventSystemHandler
+    public interface IEndDragHandler
     {
         void OnEndDrag(PointerEventData eventData);
     }
@@ -43,8 +39,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
-        public Vector2 delta;
-        public Vector2 pressPosition;
     }
 
     public enum EventTriggerType
@@ -72,7 +66,6 @@ namespace UnityEngine.EventSystems
         public List<Entry> triggers
         {
             get { return lists.GetValue(this, t => new List<Entry>()); }
-            set { lists.AddOrUpdate(this, value); }
         }
 
         void Execute(EventTriggerType id, BaseEventData eventData)

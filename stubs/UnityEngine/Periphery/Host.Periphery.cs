@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public static Vector3 MousePosition
         {
-            get { return Input.mousePosition; }
             set { Input.mousePosition = value; }
         }
 
@@ -43,7 +42,6 @@ namespace UnityEngine
             Input.touchPhase = null;
             Input.mouseDown = false;
             Input.keysDown.Clear();
-            Input.lastMousePosition = Input.mousePosition;
         }
 
         // Called by Reset.
@@ -51,7 +49,6 @@ namespace UnityEngine
         {
             EndFrameInput();
             Input.mousePosition = Vector3.zero;
-            Input.lastMousePosition = Vector3.zero;
             javaClasses.Clear();
             PlayerPrefs.Unload();
         }
@@ -69,26 +66,25 @@ namespace UnityEngine
                 return false;
             }
             Vector2 at = Input.mousePosition;
-            PointerEventData data = new PointerEventData { position = at, pressPosition = at };
+            PointerEventData data = new PointerEventData { position = at };
             ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             ExecuteHierarchy<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             ExecuteHierarchy<IPointerClickHandler>(go, h => h.OnPointerClick(data));
             return true;
         }
 
-        // Begin drag, one drag step per frame over `frames` frames, end drag.
-        public static void Drag(GameObject go, float dx, int frames = 5)
+        // Begin drag, one drag step per frame over five frames, end drag.
+        public static void Drag(GameObject go, float dx)
         {
             if (go == null || !go.activeInHierarchy)
             {
                 return;
             }
-            frames = Math.Max(1, frames);
+            const int frames = 5;
             Vector2 start = Input.mousePosition;
-            PointerEventData data = new PointerEventData { position = start, pressPosition = start };
+            PointerEventData data = new PointerEventData { position = start };
             for (int i = 1; i <= frames; i++)
             {
-                data.delta = new Vector2(dx / frames, 0);
                 data.position = new Vector2(start.x + dx * i / frames, start.y);
                 Input.mousePosition = new Vector3(data.position.x, data.position.y, 0);
                 if (i == 1)

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum TouchPhase
     {
-        Began, Moved, Stationary, Ended, Canceled
+        Began, Moved, Ended
     }
 
     public enum KeyCode
@@ -18,9 +18,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -29,7 +26,6 @@ namespace UnityEngine
         internal static TouchPhase? touchPhase;
         internal static bool mouseDown;
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        internal static Vector3 lastMousePosition;
 
         public static Vector3 mousePosition { get; internal set; }
 
@@ -44,12 +40,9 @@ namespace UnityEngine
             {
                 throw new System.ArgumentException("Index out of bounds.");
             }
-            Vector3 delta = mousePosition - lastMousePosition;
             return new Touch
             {
-                phase = touchPhase.Value,
-                position = mousePosition,
-                deltaPosition = delta
+                phase = touchPhase.Value
             };
         }
 

@@ -1,5 +1,5 @@
 // Unity engine stand-in (plain, not the real engine): JsonUtility over Newtonsoft.Json, filling
-// the fields Unity serializes (public or [SerializeField], not [NonSerialized]); properties ignored.
+// the fields Unity serializes (public, not [NonSerialized]); properties ignored.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,16 +16,8 @@ namespace UnityEngine
             protected override List<MemberInfo> GetSerializableMembers(Type type)
             {
                 return type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)))
+                    .Where(f => f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute)))
                     .Cast<MemberInfo>().ToList();
-            }
-
-            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
-            {
-                JsonProperty p = base.CreateProperty(member, memberSerialization);
-                p.Readable = true;
-                p.Writable = true;
-                return p;
             }
         }
 
@@ -49,11 +41,6 @@ namespace UnityEngine
             {
                 throw new ArgumentException("JSON parse error: " + e.Message, e);
             }
-        }
-
-        public static string ToJson(object obj)
-        {
-            return obj == null ? "" : JsonConvert.SerializeObject(obj, settings);
         }
     }
 }

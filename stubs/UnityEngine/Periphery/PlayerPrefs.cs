@@ -64,11 +64,6 @@ namespace UnityEngine
             Set(key, (long)value);
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, (double)value);
-        }
-
         public static void SetString(string key, string value)
         {
             Set(key, value);
@@ -80,12 +75,6 @@ namespace UnityEngine
             return Data.TryGetValue(key, out v) && v is long ? (int)(long)v : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            object v;
-            return Data.TryGetValue(key, out v) && v is double ? (float)(double)v : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             object v;
@@ -95,20 +84,6 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             return Data.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Data.Remove(key))
-            {
-                Save();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            Data.Clear();
-            Save();
         }
     }
 }

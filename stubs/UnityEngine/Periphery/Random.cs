@@ -18,11 +18,6 @@ namespace UnityEngine
         {
             return min + (max - min) * (float)rng.NextDouble();
         }
-
-        public static float value
-        {
-            get { return (float)rng.NextDouble(); }
-        }
     }
 
     public struct Keyframe
@@ -31,10 +26,6 @@ namespace UnityEngine
         public float value;
         public float inTangent;
         public float outTangent;
-
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
 
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
@@ -49,10 +40,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         public Keyframe[] keys;
-
-        public AnimationCurve() : this(new Keyframe[0])
-        {
-        }
 
         public AnimationCurve(params Keyframe[] keys)
         {
@@ -70,11 +57,6 @@ namespace UnityEngine
             float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope),
                 new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
 
         // Clamped outside the keys; cubic Hermite between two keys (linear keys give straight lines).

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
 
         public RectTransform rectTransform
         {
@@ -29,7 +28,6 @@ namespace UnityEngine.UI
         public Font font
         {
             get { return m_Font != null ? m_Font : (m_Font = defaultFont != null ? defaultFont : (defaultFont = new Font("Arial"))); }
-            set { m_Font = value; }
         }
     }
 
@@ -57,12 +55,10 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
 
         public Image image
         {
-            get { return targetGraphic as Image ?? GetComponent<Image>(); }
-            set { targetGraphic = value; }
+            get { return GetComponent<Image>(); }
         }
 
         public bool IsInteractable()
@@ -83,7 +79,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return events.GetValue(this, b => new ButtonClickedEvent()); }
-            set { events.AddOrUpdate(this, value); }
         }
 
         public void OnPointerClick(PointerEventData eventData)

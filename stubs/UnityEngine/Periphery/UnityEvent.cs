@@ -19,11 +19,6 @@ namespace UnityEngine.Events
             Listeners.Add(call);
         }
 
-        protected void Remove(Delegate call)
-        {
-            Listeners.Remove(call);
-        }
-
         // Listeners as they were when Invoke began.
         protected Delegate[] Snapshot()
         {
@@ -48,11 +43,6 @@ namespace UnityEngine.Events
             Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (Delegate d in Snapshot())
@@ -67,11 +57,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Remove(call);
         }
 
         public void Invoke(T0 arg0)

@@ -21,11 +21,6 @@ namespace UnityEngine.Networking
         {
             get { return webRequest.isDone; }
         }
-
-        public override float progress
-        {
-            get { return webRequest.isDone ? 1f : 0f; }
-        }
     }
 
     public class UnityWebRequest : IDisposable
@@ -33,9 +28,8 @@ namespace UnityEngine.Networking
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         volatile bool done;
 
-        public string url { get; set; }
+        public string url { get; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
@@ -67,12 +61,12 @@ namespace UnityEngine.Networking
             {
                 using (HttpResponseMessage r = await client.GetAsync(Rebase(url)))
                 {
-                    responseCode = (long)r.StatusCode;
+                    long code = (long)r.StatusCode;
                     downloadHandler.text = await r.Content.ReadAsStringAsync();
-                    if (responseCode >= 400)
+                    if (code >= 400)
                     {
                         isHttpError = true;
-                        error = "HTTP/1.1 " + responseCode + " " + r.ReasonPhrase;
+                        error = "HTTP/1.1 " + code + " " + r.ReasonPhrase;
                     }
                 }
             }
