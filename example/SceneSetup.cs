@@ -71,11 +71,13 @@ public static class SceneSetup
         control.SuperBackTime = 1;
         control.BackDelay = 0.3f;
         control.SuperBackDelay = 0.3f;
+        control.GoldenTotalRefreshRange = 50;
 
         MapControl mapControl = map.AddComponent<MapControl>();
         mapControl.isDontDestroy = false;
         mapControl.PlayerPoint = point;
-        mapControl.MapArray = new MapItem[] { Ground("Map1", map.transform, -10), Ground("Map2", map.transform, 25) };
+        mapControl.MapItemLength = GroundLength;
+        mapControl.MapArray = new MapItem[] { Ground("Map1", map.transform, -GroundLength / 2), Ground("Map2", map.transform, GroundLength / 2) };
         mapControl.MinXRange = Node("MinXRange", map.transform, new Vector3(-2.25f, 0, 0)).transform;
         mapControl.MaxXRange = Node("MaxXRange", map.transform, new Vector3(2.25f, 0, 0)).transform;
         mapControl.ObsParent = Node("ObsParent", map.transform, Vector3.zero).transform;
@@ -88,15 +90,18 @@ public static class SceneSetup
         map.SetActive(true);
     }
 
-    /// <summary>A ground piece MapItemLength (35) long from z, its collider on a child under the track.</summary>
+    /// <summary>Long enough that the player always has ground behind it when the other piece leapfrogs ahead.</summary>
+    private const float GroundLength = 200;
+
+    /// <summary>A ground piece GroundLength long from z, its collider on a child under the track.</summary>
     private static MapItem Ground(string name, Transform parent, float z)
     {
         GameObject go = Node(name, parent, new Vector3(0, 0, z));
         MapItem item = go.AddComponent<MapItem>();
         item.StartPoint = Node("StartPoint", go.transform, Vector3.zero).transform;
-        item.EndPoint = Node("EndPoint", go.transform, new Vector3(0, 0, 35)).transform;
-        item.Collider = Node("Ground", go.transform, new Vector3(0, -0.5f, 17.5f)).AddComponent<BoxCollider>();
-        item.Collider.size = new Vector3(6, 1, 35);
+        item.EndPoint = Node("EndPoint", go.transform, new Vector3(0, 0, GroundLength)).transform;
+        item.Collider = Node("Ground", go.transform, new Vector3(0, -0.5f, GroundLength / 2)).AddComponent<BoxCollider>();
+        item.Collider.size = new Vector3(6, 1, GroundLength);
         return item;
     }
 
