@@ -28,6 +28,8 @@ public static class GameBoot
     {
         prefsDir ??= Directory.CreateTempSubdirectory("prefs").FullName;
         Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", prefsDir);
+        // The game's config URL goes to this machine (a closed port) unless a test serves it.
+        Environment.SetEnvironmentVariable("UNITY_URL_BASE", Environment.GetEnvironmentVariable("UNITY_URL_BASE") ?? "http://127.0.0.1:9");
         Host.Reset();
         ResetStatics(typeof(GameApp).Assembly);
         return prefsDir;
