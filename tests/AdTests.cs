@@ -5,6 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameBoot;
 
 /// <summary>
 /// Issue 5: every rewarded-ad path as the player takes it (the phone stand-in ends an ad as watched
@@ -13,13 +14,6 @@ using Xunit;
 public class AdTests
 {
     private static PlayerInfo Player => SingleBase<PlayerInfo>.getInstance;
-
-    private static double Gold => Player.GetItemType(ItemType.Gold);
-
-    private static T View<T>() where T : UIBase
-    {
-        return UIManager.getInstance.GetView<T>();
-    }
 
     private static string Label<T>(string name) where T : UIBase
     {

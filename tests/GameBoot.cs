@@ -26,13 +26,28 @@ public static class GameBoot
     /// <summary>Fresh engine and game statics without booting; returns the PlayerPrefs folder.</summary>
     public static string Fresh(string prefsDir = null)
     {
-        prefsDir ??= Directory.CreateTempSubdirectory("prefs").FullName;
+        prefsDir ??= NewDir();
         Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", prefsDir);
         // The game's config URL goes to this machine (a closed port) unless a test serves it.
         Environment.SetEnvironmentVariable("UNITY_URL_BASE", Environment.GetEnvironmentVariable("UNITY_URL_BASE") ?? "http://127.0.0.1:9");
         Host.Reset();
         ResetStatics(typeof(GameApp).Assembly);
         return prefsDir;
+    }
+
+    /// <summary>A new, empty PlayerPrefs folder.</summary>
+    public static string NewDir()
+    {
+        return Directory.CreateTempSubdirectory("prefs").FullName;
+    }
+
+    /// <summary>The player's gold.</summary>
+    public static double Gold => SingleBase<PlayerInfo>.getInstance.GetItemType(ItemType.Gold);
+
+    /// <summary>The loaded view T, or null.</summary>
+    public static T View<T>() where T : UIBase
+    {
+        return SingleBase<UIManager>.getInstance.GetView<T>();
     }
 
     /// <summary>A returning player (guide and tutorial seen) booted and waited until the main menu.</summary>

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameBoot;
 
 /// <summary>
 /// Boot, the first-run guide, a run to its result, the payout with experience and level-up, skill
@@ -15,13 +16,6 @@ public class RunTests
 {
     private static PlayerControl Player => SingletonMono<PlayerControl>.Instance;
     private static PlayerInfo Info => SingleBase<PlayerInfo>.getInstance;
-    private static double Gold => Info.GetItemType(ItemType.Gold);
-
-    private static T View<T>() where T : UIBase
-    {
-        return SingleBase<UIManager>.getInstance.GetView<T>();
-    }
-
     private static bool Shown<T>() where T : UIBase
     {
         T view = View<T>();
@@ -49,11 +43,6 @@ public class RunTests
             each?.Invoke();
         }
         return printed.ToString();
-    }
-
-    private static string NewDir()
-    {
-        return Directory.CreateTempSubdirectory("prefs").FullName;
     }
 
     /// <summary>A returning player with these stored values, at the main menu.</summary>
