@@ -197,7 +197,6 @@ public class PlayerControl : SingletonMono<PlayerControl> {
             case ActorState.Back:
                 // Back returns over the distance actually travelled; MoveDistance is reused as the
                 // return progress counter.
-                listTriggerObs.Clear();
                 IsMove = true;
                 backMaxDistance = MoveDistance;
                 MoveDistance = 0;

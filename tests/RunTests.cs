@@ -113,31 +113,27 @@ public class RunTests
     [Fact]
     public void FirstRunGuideEndsByItselfAndTutorialWaitsForSwipe()
     {
-        CommandRunner game = GameBoot.Start();
+        // Targets at its max (40): the track holds fewer hits, so the forward leg ends by distance.
+        string dir = GameBoot.Fresh();
+        PlayerPrefsTools.SetData("PlayerSkillLevelKeyTriggerTotal", 5);
+        CommandRunner game = GameBoot.Start(dir);
         game.Run("wait 11");
         Assert.Equal(GameState.Ready, SingletonMono<GameManager>.Instance.GameState);
         Until(game, () => SingletonMono<GameManager>.Instance.GameState == GameState.Gameing, 2);
         Assert.True(Shown<BattleUI>());
         Assert.True(SingletonMono<MapControl>.Instance.GuideAnimationParent == null);
 
-        Until(game, () => Player.ActorState == ActorState.Back || Player.ActorState == ActorState.SuperBack, 10);
-        if (Player.ActorState == ActorState.Back)
-        {
-            // The forward leg ended by distance: the game waits for the first swipe.
-            Assert.Equal(0f, Time.timeScale);
-            Assert.True(Active<BattleUI>("picGuide"));
-            game.Run("wait 2");
-            Assert.Equal(ActorState.Back, Player.ActorState);
-            Assert.Equal(0f, Player.MoveDistance);
-            game.Run("swipe 60");
-            Assert.Equal(1f, Time.timeScale);
-            Assert.False(Active<BattleUI>("picGuide"));
-            Assert.True(PlayerPrefsTools.GetData("IsGuideComplete"));
-        }
-        else
-        {
-            Assert.Equal(1f, Time.timeScale);
-        }
+        // The game waits for the first swipe.
+        Until(game, () => Player.ActorState == ActorState.Back, 10);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Active<BattleUI>("picGuide"));
+        game.Run("wait 2");
+        Assert.Equal(ActorState.Back, Player.ActorState);
+        Assert.Equal(0f, Player.MoveDistance);
+        game.Run("swipe 60");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Active<BattleUI>("picGuide"));
+        Assert.True(PlayerPrefsTools.GetData("IsGuideComplete"));
         Until(game, Shown<GameResultUI>, 20);
     }
 
@@ -157,12 +153,15 @@ public class RunTests
     [Fact]
     public void RunFromStartCountsHitsSteersAndEndsInResult()
     {
-        CommandRunner game = AtMenu(NewDir());
+        // Targets at its max (40): the track holds fewer hits, so the run ends by distance.
+        string dir = GameBoot.Fresh();
+        PlayerPrefsTools.SetData("PlayerSkillLevelKeyTriggerTotal", 5);
+        CommandRunner game = GameBoot.AtMenu(dir);
         game.Run("wait 1.1");
         game.Run("click btnStartGame");
         string printed = Until(game, () => Player.TriggerCount > 0, 5);
         Assert.Contains("[phone] vibrate 100 ms", printed);
-        Assert.Equal("<size=63>" + Player.TriggerCount + "</size>/20", Label<BattleUI>("lblTriggerInfo"));
+        Assert.Equal("<size=63>" + Player.TriggerCount + "</size>/40", Label<BattleUI>("lblTriggerInfo"));
         Assert.Equal((int)Player.MoveDistance + "m", Label<BattleUI>("lblDistance"));
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<ObsPriceItem>(), p => p.GetComponentInChildren<Text>().text.StartsWith("+$"));
         Assert.True(GameObject.Find("SoundManager").GetComponent<AudioSource>() != null);
@@ -174,22 +173,23 @@ public class RunTests
 
         ActorState back = ActorState.Run;
         float hits = 0;
+        int labels = 0;
         string tally = "";
         Until(game, Shown<GameResultUI>, 30, () =>
         {
-            back = Player.ActorState == ActorState.Back || Player.ActorState == ActorState.SuperBack ? Player.ActorState : back;
+            back = back == ActorState.Run && Player.ActorState != ActorState.Action ? Player.ActorState : back;
             hits = Math.Max(hits, Player.TriggerCount);
+            labels = Math.Max(labels, View<BattleUI>().GetComponentsInChildren<Text>().Count(t => t.name == "TweenText(Clone)"));
             tally = Shown<BattleUI>() && Active<BattleUI>("lblResultGold") ? Label<BattleUI>("lblResultGold") : tally;
         });
-        // The return is the super one once the hit total is reached.
-        Assert.Equal(hits >= PlayerInfo.TriggerTotal, back == ActorState.SuperBack);
+        // The run pays every hit counted, the forward leg's as well as the return's.
+        Assert.Equal(ActorState.Back, back);
         Assert.Equal(ActorState.Run, Player.ActorState);
+        Assert.Equal((int)hits, Player.listTriggerObs.Count);
+        Assert.Equal((int)hits, labels);
         string total = "$" + GameTool.GoldToString(HitsWorth().gold);
         Assert.Equal(total, Label<GameResultUI>("lblGold"));
-        if (Player.listTriggerObs.Count > 0)
-        {
-            Assert.Equal(total, tally);
-        }
+        Assert.Equal(total, tally);
         Assert.Matches(@"^Get x[2-7]$", Label<GameResultUI>("lblMultiple"));
     }
 
@@ -200,8 +200,15 @@ public class RunTests
         for (int run = 0; run < 2; run++)
         {
             float hits = 0;
-            RunToResult(game, () => hits = Math.Max(hits, Player.TriggerCount));
-            Assert.InRange(Player.listTriggerObs.Count, 0, (int)hits);
+            ActorState back = ActorState.Run;
+            RunToResult(game, () =>
+            {
+                hits = Math.Max(hits, Player.TriggerCount);
+                back = Player.ActorState == ActorState.SuperBack ? Player.ActorState : back;
+            });
+            // The return is the super one once the hit total is reached.
+            Assert.Equal(hits >= PlayerInfo.TriggerTotal, back == ActorState.SuperBack);
+            Assert.Equal((int)hits, Player.listTriggerObs.Count);
             game.Run("click btnCollect");
             Until(game, Shown<MainUI>, 10, () => game.Run("click btnCollect"));
         }
