@@ -79,6 +79,11 @@ public class CommandRunner
                 Quit = true;
                 break;
             case "ad":
+                if (word[1] == "on" || word[1] == "off")
+                {
+                    UnityPlayerStandIn.EnableAds(word[1] == "on");
+                    break;
+                }
                 UnityPlayerStandIn.EndAd(word[1] == "ok");
                 break;
             case "screen":

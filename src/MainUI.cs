@@ -138,7 +138,6 @@ public class MainUI : UIBase
     {
         base.Open();
         btnAddGold.gameObject.SetActive(SDKManager.IsEnabledAd(ADTrigger.AddGold));
-        btnSkin.gameObject.SetActive(SDKManager.IsEnabledAd(ADTrigger.GetSkin));
         // When the guide animation flag is not set, every child except btnSkip is hidden and
         // nothing else is refreshed.
         if (PlayerPrefsTools.GetData("IsShowGuideAnimation"))
@@ -171,6 +170,7 @@ public class MainUI : UIBase
                 // is hidden too.
                 child.gameObject.SetActive(!(child.name.Contains("btnSkip")));
             }
+            btnSkin.gameObject.SetActive(SDKManager.IsEnabledAd(ADTrigger.GetSkin));
         }
         else
         {

@@ -8,8 +8,8 @@ using Xunit;
 using static GameBoot;
 
 /// <summary>
-/// Issue 5: every rewarded-ad path as the player takes it (the phone stand-in ends an ad as watched
-/// after 3 s unless told "ad fail"), the interstitial, the skin screen, and the ad rules.
+/// Issue 5: every rewarded-ad path as the player takes it (the host answers each ad with "ad ok" or
+/// "ad fail"), the interstitial, the skin screen, and the ad rules.
 /// </summary>
 public class AdTests
 {
@@ -37,6 +37,12 @@ public class AdTests
         string dir = GameBoot.Fresh();
         Player.SendReward(ItemType.Gold, gold);
         return GameBoot.AtMenu(dir);
+    }
+
+    /// <summary>The host watches the shown ad to its end; returns what was printed.</summary>
+    private static string Watch(CommandRunner game)
+    {
+        return game.Run("ad ok") + game.Run("wait 0.1");
     }
 
     /// <summary>One run from the menu to the result screen.</summary>
@@ -87,7 +93,7 @@ public class AdTests
         game.Run("click MainUI(Clone)/SkillItem2/picBg");
         game.Run("click btnAdd");
         Assert.Equal("$2K", Label<GetGoldUI>("lblReward"));
-        string printed = game.Run("click btnVideo") + game.Run("wait 3.5");
+        string printed = game.Run("click btnVideo") + Watch(game);
         Assert.Contains("[phone] ad shows: AddGold", printed);
         Assert.Contains("[phone] logEvent AddGold_Complete=", printed);
         Assert.Equal(2000, Gold);
@@ -117,11 +123,32 @@ public class AdTests
         double before = Gold;
         int multiple = Multiple(Label<GameResultUI>("lblMultiple"));
         Assert.InRange(multiple, 2, 7);
-        string printed = game.Run("click btnVideoCollect") + game.Run("wait 3.5");
+        string printed = game.Run("click btnVideoCollect") + Watch(game);
         Assert.Contains("GameResult_Complete", printed);
         Assert.DoesNotContain("InsertVideo", printed);
         Assert.Equal(before + gold * multiple, Gold);
         Assert.False(View<GameResultUI>().gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ResultWithoutAdOffersOkThatPaysRunGoldOnce()
+    {
+        CommandRunner game = GameBoot.AtMenu();
+        game.Run("ad off");
+        Play(game);
+        double gold = double.Parse(Label<GameResultUI>("lblGold").TrimStart('$'));
+        Assert.True(gold > 0);
+        Transform view = View<GameResultUI>().transform;
+        Assert.True(view.FindObj<Transform>("btnOK").gameObject.activeSelf);
+        Assert.False(view.FindObj<Transform>("btnVideoCollect").gameObject.activeSelf);
+        Assert.False(view.FindObj<Transform>("btnCollect").gameObject.activeSelf);
+        double before = Gold;
+        game.Run("click btnOK");
+        Assert.Equal(before + gold, Gold);
+        Assert.False(View<GameResultUI>().gameObject.activeSelf);
+        // The menu it goes back to offers no ad buttons.
+        Assert.False(View<MainUI>().transform.FindObj<Transform>("btnAdd").gameObject.activeInHierarchy);
+        Assert.False(View<MainUI>().transform.FindObj<Transform>("btnSkin").gameObject.activeInHierarchy);
     }
 
     [Fact]
@@ -133,7 +160,7 @@ public class AdTests
         Assert.Equal(2, Player.CurrLevel);
         Assert.Equal("$200", Label<LevelUpRewardUI>("lblReward"));
         int multiple = Multiple(Label<LevelUpRewardUI>("lblMultiple"));
-        string printed = game.Run("click LevelUpRewardUI(Clone)/btnVideoCollect") + game.Run("wait 3.5");
+        string printed = game.Run("click LevelUpRewardUI(Clone)/btnVideoCollect") + Watch(game);
         Assert.Contains("PlayerLevelUp_Complete", printed);
         Assert.Equal(200 * multiple, Gold);
         Assert.False(View<LevelUpRewardUI>().gameObject.activeSelf);
@@ -150,7 +177,7 @@ public class AdTests
         game.Run("wait 3");
         Assert.StartsWith("+$100", Label<OffLineUI>("lblOffLineValue"));
         int multiple = Multiple(Label<OffLineUI>("lblMultiple"));
-        string printed = game.Run("click OffLineUI(Clone)/btnVideo") + game.Run("wait 3.5");
+        string printed = game.Run("click OffLineUI(Clone)/btnVideo") + Watch(game);
         Assert.Contains("OffLineReward_Complete", printed);
         // A second or two may pass between the quit and the start, each worth 1/6 of a dollar.
         Assert.InRange(Gold, 100.0 * multiple, 100.5 * multiple);
@@ -168,7 +195,7 @@ public class AdTests
         game.Run("click MainUI(Clone)/SkillItem1/picBg");
         Assert.Equal(2, Player.GetPlayerSkillLevel(PlayerSkillType.TriggerTotal));
         Assert.True(free.activeSelf);
-        string printed = game.Run("click MainUI(Clone)/SkillItem1/picBg") + game.Run("wait 3.5");
+        string printed = game.Run("click MainUI(Clone)/SkillItem1/picBg") + Watch(game);
         Assert.Contains("[phone] ad shows: FreeLevelUp1", printed);
         Assert.Contains("FreeLevelUp1_Complete", printed);
         Assert.Equal(3, Player.GetPlayerSkillLevel(PlayerSkillType.TriggerTotal));
@@ -182,7 +209,7 @@ public class AdTests
         SkinDataModule skins = DataModuleManger.GetDataModule<SkinDataModule>();
         game.Run("click btnSkin");
         Assert.Equal("Ball1(Clone)", ActiveBall());
-        string printed = game.Run("click btnRandom") + game.Run("wait 3.5");
+        string printed = game.Run("click btnRandom") + Watch(game);
         Assert.Contains("GetSkin_Complete", printed);
         Assert.Equal(2, skins.HaveCount);
         Assert.True(View<PopupBoxYesOrNoUI>().gameObject.activeSelf);
@@ -235,7 +262,9 @@ public class AdTests
         for (int i = 0; i < 3; i++)
         {
             Play(game);
-            shown.Add((game.Run("wait 1.5") + game.Run("click btnCollect") + game.Run("wait 3.5")).Contains("InsertVideo_Complete"));
+            string printed = game.Run("wait 1.5") + game.Run("click btnCollect");
+            printed += printed.Contains("ad shows: InsertVideo") ? Watch(game) : "";
+            shown.Add(printed.Contains("InsertVideo_Complete"));
         }
         Assert.Equal(new[] { false, true, false }, shown);
     }

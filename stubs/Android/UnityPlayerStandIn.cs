@@ -1,6 +1,7 @@
 // Stands in for the phone side of the Java bridge (com.unity3d.player.UnityPlayer and its
 // currentActivity): rewarded ads, analytics and vibration. Not rebuilt: each call prints one line,
-// and an ad answers back through GameObject.SendMessage as UnitySendMessage does on the phone.
+// and a shown ad waits for the host's answer, then answers back through GameObject.SendMessage as
+// UnitySendMessage does on the phone.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,17 +18,24 @@ namespace Android
         {
             Activity.Current?.EndAd(ok);
         }
+
+        /// <summary>Whether an ad is available at every position: the host's "ad on|off".</summary>
+        public static void EnableAds(bool on)
+        {
+            if (Activity.Current != null)
+            {
+                Activity.Current.adsOn = on;
+            }
+        }
     }
 
     /// <summary>The members the game calls through AndroidJavaObject.Call.</summary>
     public class Activity
     {
-        /// <summary>An ad with no answer from the host ends as watched after this many seconds.</summary>
-        public const float AdSeconds = 3f;
         internal static Activity Current;
+        internal bool adsOn = true;
 
         private string adPosition, adObject, adMethod;
-        private float adTime;
         private bool? answer;
 
         public Activity()
@@ -42,7 +50,7 @@ namespace Android
 
         public bool unityIsEnabledAd(string position)
         {
-            return true;
+            return adsOn;
         }
 
         public void unityShowAd(string position, string objectName, string method)
@@ -51,7 +59,6 @@ namespace Android
             adPosition = position;
             adObject = objectName;
             adMethod = method;
-            adTime = 0;
         }
 
         public void unityLogEvent(string key, string value)
@@ -91,16 +98,11 @@ namespace Android
 
         private void Tick(float deltaTime)
         {
-            if (adPosition == null)
+            if (adPosition == null || answer == null)
             {
                 return;
             }
-            adTime += Time.unscaledDeltaTime;
-            if (answer == null && adTime < AdSeconds)
-            {
-                return;
-            }
-            bool ok = answer ?? true;
+            bool ok = answer.Value;
             string text = adPosition + (ok ? "|0" : "|1");
             GameObject target = GameObject.Find(adObject);
             adPosition = null;

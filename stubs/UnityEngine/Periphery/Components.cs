@@ -1,5 +1,6 @@
 // Unity engine stand-in (plain, not the real engine): Renderer, MeshRenderer, Animator,
-// AudioSource, Rigidbody, HingeJoint, GUIText. They record their state; nothing is drawn or heard.
+// AudioSource, Rigidbody, HingeJoint, GUIText. They hold the fields the game sets; Animator.Play,
+// AudioSource.Play and PlayOneShot do nothing, and nothing is rendered or played.
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
