@@ -82,9 +82,11 @@ public class CommandRunner
                 if (word[1] == "on" || word[1] == "off")
                 {
                     UnityPlayerStandIn.EnableAds(word[1] == "on");
-                    break;
                 }
-                UnityPlayerStandIn.EndAd(word[1] == "ok");
+                else
+                {
+                    UnityPlayerStandIn.EndAd(word[1] == "ok");
+                }
                 break;
             case "screen":
                 Screen();

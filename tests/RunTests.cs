@@ -56,6 +56,17 @@ public class RunTests
         return GameBoot.AtMenu(dir);
     }
 
+    /// <summary>
+    /// A new PlayerPrefs folder with Targets at its max (40): the track holds fewer hits, so a run's
+    /// forward leg ends by distance.
+    /// </summary>
+    private static string MaxTargets()
+    {
+        string dir = GameBoot.Fresh();
+        PlayerPrefsTools.SetData("PlayerSkillLevelKeyTriggerTotal", 5);
+        return dir;
+    }
+
     /// <summary>From the menu: start a run and wait for its result view.</summary>
     private static string RunToResult(CommandRunner game, Action each = null)
     {
@@ -113,10 +124,7 @@ public class RunTests
     [Fact]
     public void FirstRunGuideEndsByItselfAndTutorialWaitsForSwipe()
     {
-        // Targets at its max (40): the track holds fewer hits, so the forward leg ends by distance.
-        string dir = GameBoot.Fresh();
-        PlayerPrefsTools.SetData("PlayerSkillLevelKeyTriggerTotal", 5);
-        CommandRunner game = GameBoot.Start(dir);
+        CommandRunner game = GameBoot.Start(MaxTargets());
         game.Run("wait 11");
         Assert.Equal(GameState.Ready, SingletonMono<GameManager>.Instance.GameState);
         Until(game, () => SingletonMono<GameManager>.Instance.GameState == GameState.Gameing, 2);
@@ -153,10 +161,7 @@ public class RunTests
     [Fact]
     public void RunFromStartCountsHitsSteersAndEndsInResult()
     {
-        // Targets at its max (40): the track holds fewer hits, so the run ends by distance.
-        string dir = GameBoot.Fresh();
-        PlayerPrefsTools.SetData("PlayerSkillLevelKeyTriggerTotal", 5);
-        CommandRunner game = GameBoot.AtMenu(dir);
+        CommandRunner game = GameBoot.AtMenu(MaxTargets());
         game.Run("wait 1.1");
         game.Run("click btnStartGame");
         string printed = Until(game, () => Player.TriggerCount > 0, 5);

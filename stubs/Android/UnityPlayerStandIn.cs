@@ -22,10 +22,7 @@ namespace Android
         /// <summary>Whether an ad is available at every position: the host's "ad on|off".</summary>
         public static void EnableAds(bool on)
         {
-            if (Activity.Current != null)
-            {
-                Activity.Current.adsOn = on;
-            }
+            Activity.Current?.adsOn = on;
         }
     }
 
