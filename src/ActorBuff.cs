@@ -64,13 +64,14 @@ public class ActorBuff : ActorCompent
     }
 
     /// <summary>
-    /// Iterates by index because a buff that ends removes itself from this list during the loop.
+    /// Iterates backwards by index because a buff that ends removes itself from this list during the
+    /// loop.
     /// </summary>
     private void TriggerBuff()
     {
         if (listBuff.Count > 0)
         {
-            for (var i = 0; i < listBuff.Count; i++)
+            for (var i = listBuff.Count - 1; i >= 0; i--)
             {
                 listBuff[i].OnTrigger();
             }

@@ -346,13 +346,12 @@ public class BattleUI : UIBase
     }
     public void ShowGoldAnimation(double gold, Vector3 pos)
     {
-        // Each call restarts the coin count, so a new call before earlier coins land changes how
-        // later arrivals are counted.
+        // Each call restarts the coin count; arrivals of earlier coins past the new count show the
+        // full total.
         goldIndex = 0;
         totalGold += gold;
-        // One coin per 500 gold, capped at 5: 1200 gold gives 2 coins worth 600 each. Under 500
-        // gives zero coins, so the label is never updated for that gold.
-        goldCount = (int)(gold / 500);
+        // One coin per 500 gold, at least 1 and capped at 5: 1200 gold gives 2 coins worth 600 each.
+        goldCount = System.Math.Max(1, (int)(gold / 500));
         if (goldCount > 5)
         {
             goldCount = 5;
@@ -395,7 +394,7 @@ public class BattleUI : UIBase
 
         goldIndex++;
 
-        if (goldIndex == goldCount)
+        if (goldIndex >= goldCount)
         {
             lblTotalGold.text = "$" + GameTool.GoldToString(totalGold);
         }

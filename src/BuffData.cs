@@ -60,7 +60,8 @@ public class BuffData
             switch (this.BuffTemp.buffExecuteType)
             {
                 case BuffExecuteType.Once: //执行一次执行
-                    if (!isTriggerOnce)
+                    // A staged effect, once started, is driven every step until it ends.
+                    if (!isTriggerOnce || listBuff.Count > 0)
                     {
                         TriggerEnter();
                         isTriggerOnce = true;
@@ -68,11 +69,10 @@ public class BuffData
 
                     break;
                 case BuffExecuteType.Loop: //循环执行
-                    // The counter is never reset after firing, so after the first interval it
-                    // fires every step.
                     if (buffInterval >= this.BuffTemp.interval)
                     {
                         TriggerEnter();
+                        buffInterval = 0;
                     }
                     else
                     {

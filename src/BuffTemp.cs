@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Static buff settings parsed from one comma-separated record.
@@ -66,10 +67,10 @@ public class BuffTemp
         }
 
         data += cover + ",";
-        data += delay + ",";
-        data += duration + ",";
-        data += interval + ",";
-        data += buffValue;
+        data += delay.ToString(CultureInfo.InvariantCulture) + ",";
+        data += duration.ToString(CultureInfo.InvariantCulture) + ",";
+        data += interval.ToString(CultureInfo.InvariantCulture) + ",";
+        data += buffValue.ToString(CultureInfo.InvariantCulture);
         UnityEngine.Debug.Log(data);
         return data;
     }
@@ -96,10 +97,10 @@ public class BuffTemp
             }
         }
 
-        // float.Parse uses the current culture, so the decimal separator must match it.
-        delay = float.Parse(s[5]);
-        duration = float.Parse(s[6]);
-        interval = float.Parse(s[7]);
-        buffValue = float.Parse(s[8]);
+        // Numbers use a '.' decimal point whatever the system's culture.
+        delay = float.Parse(s[5], CultureInfo.InvariantCulture);
+        duration = float.Parse(s[6], CultureInfo.InvariantCulture);
+        interval = float.Parse(s[7], CultureInfo.InvariantCulture);
+        buffValue = float.Parse(s[8], CultureInfo.InvariantCulture);
     }
 }

@@ -313,10 +313,11 @@ public class GameApp : SingletonMono<GameApp>
 	void OnApplicationPause(bool pauseStatus)
 	{
 		if (pauseStatus) {
-			// Pausing and quitting store the moment the player left, for the offline reward.
+			// Pausing and quitting store the moment the player left, for the offline reward; only a
+			// resume after a pause checks it.
 			OffLineTime = GameTool.GetTime();
-		} else if (!isStart) {
 			isStart = false;
+		} else if (!isStart) {
 			CheckOffLineReward();
 		}
 		EventManager.Call("APPLICATION_PAUSE", pauseStatus);

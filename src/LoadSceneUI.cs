@@ -38,10 +38,12 @@ public class LoadSceneUI : UIBase
     }
 
     /// <summary>
-    /// Starts a fresh YieldLoad task each call; Close is what stops it.
+    /// Starts a fresh YieldLoad task each call, stopping the previous one; Close also stops it.
     /// </summary>
     public void OnReset()
     {
+        if (loadTask != null)
+            loadTask.Stop();
         onCompleteEvent = null;
         nowProgress = 0;
         allProgress = 0;

@@ -315,7 +315,7 @@ public class MapControl : SingletonMono<MapControl> {
         this.GoldenStartZ = PlayerPoint.position.z - 10;
         this.GoldenEndZ = this.GoldenStartZ - PlayerControl.Instance.GoldenTotalRefreshRange;
         for (int i = listAllObs.Count - 1; i >= 0; i--) {
-            if (listAllObs[i].transform.position.z >= GoldenStartZ
+            if (listAllObs[i].transform.position.z >= GoldenEndZ
                 && listAllObs[i].transform.position.z <= GoldenStartZ)
             {
                 listAllObs[i].OnDes();

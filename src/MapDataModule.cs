@@ -19,8 +19,8 @@ public class MapDataModulle : DataModuleBase
     }
 
     /// <summary>
-    /// The distance must fall inside some stage's inclusive Min/MaxDistance range. The first
-    /// matching stage's ID is then used as a count of leading rows, e.g. ID 3 returns rows 0 to 2.
+    /// The first stage in table order whose MaxDistance reaches the distance, or the last stage past
+    /// them all; its ID is then used as a count of leading rows, e.g. ID 3 returns rows 0 to 2.
     /// </summary>
     public List<MapDataItem> GetDataArray(float distance)
     {
@@ -28,7 +28,7 @@ public class MapDataModulle : DataModuleBase
         MapDataItem dataItem = null;
         for (int i = 0; i < listData.Count; i++)
         {
-            if (distance >= listData[i].DataTemp.MinDistance && distance <= listData[i].DataTemp.MaxDistance)
+            if (distance <= listData[i].DataTemp.MaxDistance || i == listData.Count - 1)
             {
                 dataItem = listData[i];
                 break;

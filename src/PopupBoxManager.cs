@@ -46,8 +46,8 @@ public class PopupBoxManager : SingleBase<PopupBoxManager>
     }
 
     /// <summary>
-    /// Closes the dialog of the given type and then the whole root, which also hides any other
-    /// dialog or tip shown under it.
+    /// Closes the dialog of the given type, and then the root unless a queued dialog or a tip is
+    /// still showing under it.
     /// </summary>
     public static void Close(PopupBoxType type)
     {
@@ -57,7 +57,18 @@ public class PopupBoxManager : SingleBase<PopupBoxManager>
         }
 
         getInstance.ClosePopupBox(type);
-        UIManager.getInstance.Close<PopupBoxRoot>();
+        CloseRoot();
+    }
+
+    /// <summary>
+    /// Closes the root once no dialog or tip under it is showing.
+    /// </summary>
+    public static void CloseRoot()
+    {
+        if (getInstance.PopupBoxRoot.GetComponentsInChildren<PopupBoxUIBase>().Length == 0)
+        {
+            UIManager.getInstance.Close<PopupBoxRoot>();
+        }
     }
 
     private void ShowTips(string text)

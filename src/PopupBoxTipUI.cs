@@ -4,7 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Short text tip that closes itself and the popup root after a fixed delay.
+/// Short text tip that closes itself after a fixed delay, and the popup root if nothing else is
+/// showing under it.
 /// </summary>
 public class PopupBoxTipUI : PopupBoxUIBase
 {
@@ -34,6 +35,6 @@ public class PopupBoxTipUI : PopupBoxUIBase
     {
         yield return new WaitForSeconds(2f);
         UIManager.getInstance.Close<PopupBoxTipUI>();
-        UIManager.getInstance.Close<PopupBoxRoot>();
+        PopupBoxManager.CloseRoot();
     }
 }

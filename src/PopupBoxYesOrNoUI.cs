@@ -16,9 +16,8 @@ public class PopupBoxYesOrNoUI : PopupBoxYesUI
         btnNo = GetChildElement<Button>("btnNo");
     }
 
-    public override void Open(PopupBoxData data)
+    protected override void OnShow(PopupBoxData data)
     {
-        base.Open(data);
         lblBtnNoText.text = data.btnNoText;
         // Closes before running the callback, so a callback that opens a new popup is not closed
         // straight after.

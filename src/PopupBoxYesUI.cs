@@ -83,8 +83,16 @@ public class PopupBoxYesUI : PopupBoxUIBase
                 data.btnYesEvent();
             }
 
-            PopupBoxManager.Close(PopupBoxType.Yes);
+            PopupBoxManager.Close(data.PopupBoxType);
         });
+        OnShow(data);
+    }
+
+    /// <summary>
+    /// Lets a subclass fill in its own parts of the request now on screen.
+    /// </summary>
+    protected virtual void OnShow(PopupBoxData data)
+    {
     }
 
     /// <summary>

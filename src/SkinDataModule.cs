@@ -2,6 +2,7 @@ using LocalModels;
 using LocalModels.Bean;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -196,7 +197,7 @@ public class SkinDataItem : DataItemBase
             {
                 string[] buffData = str.Split(',');
                 PlayerSkillType type = (PlayerSkillType)int.Parse(buffData[0]);
-                float value = float.Parse(buffData[1]);
+                float value = float.Parse(buffData[1], CultureInfo.InvariantCulture);
                 dicSkillbuff[type] = value;
             }
         }

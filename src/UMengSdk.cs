@@ -23,7 +23,7 @@ public class UMengSdk : MonoBehaviour
         {
             using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+                using AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
                 // An empty value calls the one-argument native overload; any other value calls the
                 // two-argument one.
                 if (value == "")

@@ -23,4 +23,8 @@ public class WaterUVAnimation : MonoBehaviour
 		}
 		material.SetTextureOffset("_MainTex",new Vector2(0,uvOff));
 	}
+	void OnDestroy()
+	{
+		Destroy(material);
+	}
 }

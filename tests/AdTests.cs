@@ -218,6 +218,13 @@ public class AdTests
         Assert.Same(got, skins.EquipSkin);
         Assert.Equal(got.DataTemp.Prefab + "(Clone)", ActiveBall());
         Assert.Contains("2/8", Label<SkinUI>("lblCollectCount"));
+
+        // Yes on the two-button popup closes that popup, so the next one shows its own skin.
+        game.Run("click btnRandom");
+        Watch(game);
+        SkinDataItem next = skins.ListData.Find(s => s.IsHave && s.DataTemp.ID != 1 && s != got);
+        game.Run("click PopupBoxRoot(Clone)/PopupBoxYesOrNoUI(Clone)/btnYes");
+        Assert.Same(next, skins.EquipSkin);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -100,6 +101,19 @@ public class ComponentTests
         Assert.Empty(temp.listCoverBuff);
         Assert.Equal("7,Slow,6,0,,1,2,3,0.5", temp.GetData());
         Assert.ThrowsAny<System.Exception>(() => temp.SetData("8,Short,1,2"));
+        // The file's '.' decimals read and write the same on a system that uses a decimal comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            temp.SetData("3,Repel,1,2,4-5,0.25,0.5,0.1,2");
+            Assert.Equal(0.25f, temp.delay);
+            Assert.Equal("3,Repel,1,2,4-5,0.25,0.5,0.1,2", temp.GetData());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

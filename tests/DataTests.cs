@@ -61,6 +61,7 @@ public class DataTests
             bool sharedWithPrevious = i > 0 && rows[i - 1].MaxDistance >= rows[i].MinDistance;
             Assert.Equal(sharedWithPrevious ? upTo.Take(i).ToList() : upTo, Ids(rows[i].MinDistance));
         }
+        Assert.Equal(rows.Select(r => r.ID), Ids(rows[rows.Count - 1].MaxDistance + 50));
         // Every Distance skill value (what MapControl passes with no skin buff) has stages.
         PlayerSkill_Item distance = DataModuleManger.localModelManager.GetPlayerSkill_ItemModelInstance().GetAllElements()
             .First(s => s.SkillType == (int)PlayerSkillType.Distance);

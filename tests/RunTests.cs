@@ -243,6 +243,9 @@ public class RunTests
         Assert.True(Active<BattleUI>("GroupShowTime"));
         float start = Player.Point.position.z - 10;
         Assert.True(obstacles().Count(o => o.IsGolden && o.transform.position.z <= start) >= Player.GoldenRefreshTotal);
+        // Obstacles that stood in the golden stretch are removed; only its gold ones are left there.
+        float end = start - Player.GoldenTotalRefreshRange;
+        Assert.Equal(Player.GoldenRefreshTotal, obstacles().Count(o => o.transform.position.z <= start && o.transform.position.z >= end));
     }
 
     [Fact]
@@ -361,9 +364,15 @@ public class RunTests
         Assert.False(Shown<OffLineUI>());
         game.Run("quit");
 
-        AtMenu(dir, ("OffLineTimeKey", GameTool.GetTime() - 30));
+        game = AtMenu(dir, ("OffLineTimeKey", GameTool.GetTime() - 30));
         Assert.False(Shown<OffLineUI>());
         Assert.InRange(Gold - paid, 5, 5.5);
+
+        // A resume after a pause checks the time away as a start does.
+        game.Run("pause");
+        PlayerPrefsTools.SetData("OffLineTimeKey", GameTool.GetTime() - 600);
+        game.Run("resume");
+        Assert.True(Shown<OffLineUI>());
     }
 
     [Fact]

@@ -84,18 +84,28 @@ public class ScreenTests
         Assert.Contains("PopupBoxRoot(Clone)\n  lblTitle: First\n  lblNum: X3\n  lblInfo: First info\n  [btnYes]\n  lblBtnYesText: OK", screen);
         game.Run("click PopupBoxRoot(Clone)/PopupBoxYesUI(Clone)/btnYes");
         PopupBoxYesUI yes = UIManager.getInstance.GetView<PopupBoxYesUI>();
-        Assert.True(yes.gameObject.activeSelf);
+        Assert.Contains("lblTitle: Gold", game.Run("screen"));
         Assert.Equal("Gold", Find<Text>(yes, "lblTitle").text);
         Assert.Equal("X700", Find<Text>(yes, "lblNum").text);
         Assert.Equal("U_zhujiemian_019", Find<Image>(yes, "picIcon").sprite.name);
         PopupBoxManager.Close(PopupBoxType.Yes);
         Assert.False(yes.gameObject.activeSelf);
         PopupBoxManager.Show(Box(PopupBoxType.YesOrNo, "Ask", said));
+        PopupBoxData again = Box(PopupBoxType.YesOrNo, "Again", said);
+        again.btnNoText = "LATER";
+        PopupBoxManager.Show(again);
         screen = game.Run("screen");
         Assert.Contains("lblTitle: Ask", screen);
         Assert.Contains("lblBtnNoText: NO", screen);
         game.Run("click PopupBoxRoot(Clone)/PopupBoxYesOrNoUI(Clone)/btnNo");
-        Assert.Equal(new[] { "First yes", "Ask no" }, said);
+        // A tip that ends while the queued popup is open leaves that popup on screen.
+        PopupBoxManager.ShowTip("meanwhile");
+        game.Run("wait 2.1");
+        screen = game.Run("screen");
+        Assert.Contains("lblBtnNoText: LATER", screen);
+        Assert.DoesNotContain("meanwhile", screen);
+        game.Run("click PopupBoxRoot(Clone)/PopupBoxYesOrNoUI(Clone)/btnYes");
+        Assert.Equal(new[] { "First yes", "Ask no", "Again yes" }, said);
         Assert.DoesNotContain("PopupBoxRoot", game.Run("screen"));
 
         PopupBoxManager.ShowTip("hello");
@@ -141,6 +151,16 @@ public class ScreenTests
         Assert.True(total.color.a < 0.6f);
         game.Run("wait 0.4");
         Assert.False(total.gameObject.activeSelf);
+
+        // Under 500 gold still flies one coin; coins of an earlier call landing late show the total.
+        battle.ShowGoldAnimation(300, from);
+        game.Run("wait 0.6");
+        Assert.Equal("$" + GameTool.GoldToString(2000), total.text);
+        battle.ShowGoldAnimation(1200, from);
+        game.Run("wait 0.25");
+        battle.ShowGoldAnimation(1200, from);
+        game.Run("wait 0.6");
+        Assert.Equal("$" + GameTool.GoldToString(4400), total.text);
     }
 
     [Fact]
