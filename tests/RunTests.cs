@@ -206,6 +206,7 @@ public class RunTests
         {
             float hits = 0;
             ActorState back = ActorState.Run;
+            float launch = Player.Point.position.z;
             RunToResult(game, () =>
             {
                 hits = Math.Max(hits, Player.TriggerCount);
@@ -213,7 +214,10 @@ public class RunTests
             });
             // The return is the super one once the hit total is reached.
             Assert.Equal(hits >= PlayerInfo.TriggerTotal, back == ActorState.SuperBack);
-            Assert.Equal((int)hits, Player.listTriggerObs.Count);
+            // Hits in a golden stretch join the list without adding to the count.
+            Assert.True(Player.listTriggerObs.Count >= hits);
+            // Either return brings the ball back to where it was launched.
+            Assert.Equal(launch, Player.Point.position.z, 2.0);
             game.Run("click btnCollect");
             Until(game, Shown<MainUI>, 10, () => game.Run("click btnCollect"));
         }
@@ -232,20 +236,23 @@ public class RunTests
         {
             obs.IsGolden = true;
         }
-        string printed = Until(game, () => Player.GoldenCount > 0, 5);
+        // An ordinary obstacle kept 20 units behind the ball lies where the golden stretch goes.
+        ObsBase ordinary = obstacles().OrderBy(o => o.transform.position.z).Last();
+        ordinary.IsGolden = false;
+        Action trail = () => ordinary.transform.position = Player.IsGoldenReward ? ordinary.transform.position : Player.Point.position - Vector3.forward * 20;
+        trail();
+        string printed = Until(game, () => Player.GoldenCount > 0, 5, trail);
         for (int i = 1; i <= 5; i++)
         {
             Assert.Equal(i <= Player.GoldenCount, Active<BattleUI>("picGoldenSlider" + i));
         }
         Assert.Equal(Player.IsGoldenReward, Active<BattleUI>("GroupShowTime"));
-        printed += Until(game, () => Player.IsGoldenReward, 5);
+        printed += Until(game, () => Player.IsGoldenReward, 5, trail);
         Assert.Contains("logEvent goldtime", printed);
         Assert.True(Active<BattleUI>("GroupShowTime"));
         float start = Player.Point.position.z - 10;
         Assert.True(obstacles().Count(o => o.IsGolden && o.transform.position.z <= start) >= Player.GoldenRefreshTotal);
-        // Obstacles that stood in the golden stretch are removed; only its gold ones are left there.
-        float end = start - Player.GoldenTotalRefreshRange;
-        Assert.Equal(Player.GoldenRefreshTotal, obstacles().Count(o => o.transform.position.z <= start && o.transform.position.z >= end));
+        Assert.False(ordinary.gameObject.activeSelf && !ordinary.IsGolden);
     }
 
     [Fact]

@@ -147,11 +147,6 @@ public class ScreenTests
         Assert.Equal(2, coins.childCount);
         game.Run("wait 0.6");
         Assert.Equal("$" + GameTool.GoldToString(1700), total.text);
-        game.Run("wait 1.25");
-        Assert.True(total.color.a < 0.6f);
-        game.Run("wait 0.4");
-        Assert.False(total.gameObject.activeSelf);
-
         // Under 500 gold still flies one coin; coins of an earlier call landing late show the total.
         battle.ShowGoldAnimation(300, from);
         game.Run("wait 0.6");
@@ -161,6 +156,10 @@ public class ScreenTests
         battle.ShowGoldAnimation(1200, from);
         game.Run("wait 0.6");
         Assert.Equal("$" + GameTool.GoldToString(4400), total.text);
+        game.Run("wait 1.25");
+        Assert.True(total.color.a < 0.6f);
+        game.Run("wait 0.4");
+        Assert.False(total.gameObject.activeSelf);
     }
 
     [Fact]
