@@ -239,7 +239,13 @@ public class RunTests
         // An ordinary obstacle kept 20 units behind the ball lies where the golden stretch goes.
         ObsBase ordinary = obstacles().OrderBy(o => o.transform.position.z).Last();
         ordinary.IsGolden = false;
-        Action trail = () => ordinary.transform.position = Player.IsGoldenReward ? ordinary.transform.position : Player.Point.position - Vector3.forward * 20;
+        Action trail = () =>
+        {
+            if (!Player.IsGoldenReward)
+            {
+                ordinary.transform.position = Player.Point.position - Vector3.forward * 20;
+            }
+        };
         trail();
         string printed = Until(game, () => Player.GoldenCount > 0, 5, trail);
         for (int i = 1; i <= 5; i++)
