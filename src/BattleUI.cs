@@ -88,21 +88,21 @@ public class BattleUI : UIBase
     protected override void OnActive()
     {
         base.OnActive();
-        EventManager.Add("OnTriggerObs", RefreshTrigger);
-        EventManager.Add("OnGameStateChange", OnGameStateChange);
-        EventManager.Add("ActorStateChange", OnActorStateChange);
-        EventManager.Add("PlayerDistanceChange", RefreshDistance);
-        EventManager.Add("RefreshGoldenObsValue", RefreshGoldenValue);
+        EventManager.Add(EventNames.OnTriggerObs, RefreshTrigger);
+        EventManager.Add(EventNames.OnGameStateChange, OnGameStateChange);
+        EventManager.Add(EventNames.ActorStateChange, OnActorStateChange);
+        EventManager.Add(EventNames.PlayerDistanceChange, RefreshDistance);
+        EventManager.Add(EventNames.RefreshGoldenObsValue, RefreshGoldenValue);
     }
 
     protected override void OnDisActive()
     {
         base.OnDisActive();
-        EventManager.Remove("OnTriggerObs", RefreshTrigger);
-        EventManager.Remove("OnGameStateChange", OnGameStateChange);
-        EventManager.Remove("ActorStateChange", OnActorStateChange);
-        EventManager.Remove("PlayerDistanceChange", RefreshDistance);
-        EventManager.Remove("RefreshGoldenObsValue", RefreshGoldenValue);
+        EventManager.Remove(EventNames.OnTriggerObs, RefreshTrigger);
+        EventManager.Remove(EventNames.OnGameStateChange, OnGameStateChange);
+        EventManager.Remove(EventNames.ActorStateChange, OnActorStateChange);
+        EventManager.Remove(EventNames.PlayerDistanceChange, RefreshDistance);
+        EventManager.Remove(EventNames.RefreshGoldenObsValue, RefreshGoldenValue);
     }
 
     protected override void Open()
@@ -252,7 +252,7 @@ public class BattleUI : UIBase
         {
         
             price = SingletonMono<PlayerControl>.Instance.listTriggerObs[i].DataTemp.Price;
-            Text text = PoolManager.Spawn<Text>("TweenText", "Prefab/UI/Item/", Vector3.zero, this.transform);
+            Text text = PoolManager.Spawn<Text>("TweenText", GameConfig.UIItemPath, Vector3.zero, this.transform);
             text.transform.localPosition = Vector3.zero;
             if(SingletonMono<PlayerControl>.Instance.listTriggerObs[i].IsGolden)
             {
@@ -269,7 +269,7 @@ public class BattleUI : UIBase
             colorTween.duration = time;
             colorTween.PlayForward();
             listPool.Add(text.gameObject);
-            ObsBase obs = PoolManager.Spawn<ObsBase>(SingletonMono<PlayerControl>.Instance.listTriggerObs[i].DataTemp.DataTemp.PrefabName, "Prefab/Game/Obs/", Vector3.zero, SingletonMono<MapControl>.Instance.ResultPoint);
+            ObsBase obs = PoolManager.Spawn<ObsBase>(SingletonMono<PlayerControl>.Instance.listTriggerObs[i].DataTemp.DataTemp.PrefabName, GameConfig.ObsPrefabPath, Vector3.zero, SingletonMono<MapControl>.Instance.ResultPoint);
             obs.Effect.SetActive(false);
             obs.transform.localPosition = new Vector3(0, -0.7f, 0);
             obs.transform.localEulerAngles = new Vector3(0, -45, 0);
@@ -284,7 +284,7 @@ public class BattleUI : UIBase
             resultGoldTwnScale.OnReset();
             resultGoldTwnScale.PlayForward();
             SingleBase<SoundManager>.getInstance.PlaySound(SoundName.ResultGetGold, false);
-            PoolManager.Spawn<Transform>("Spatter", "Prefab/Effect/", text.transform.position, this.transform);
+            PoolManager.Spawn<Transform>("Spatter", GameConfig.EffectPath, text.transform.position, this.transform);
             // The last item waits its full duration so its animation ends before pooled objects
             // are despawned.
             if (i + 1 == triggerCount)
@@ -374,7 +374,7 @@ public class BattleUI : UIBase
                 image.transform.SetParent(goldAnimation);
                 image.transform.localScale = Vector3.one;
                 image.transform.localPosition = Vector3.zero;
-                image.sprite = ResourcesManager.GetSprite("U_zhujiemian_018");
+                image.sprite = ResourcesManager.GetSprite(GameConfig.GoldImage);
                 image.rectTransform.sizeDelta = new Vector2(75, 75);
                 image.gameObject.AddComponent<GoldAnimation>();
                 image.gameObject.layer = 5;

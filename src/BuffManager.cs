@@ -11,8 +11,8 @@ public class BuffManager : SingleBase<BuffManager>
 
     public void ReadBuffTemp(Action<float> progressCallBack)
     {
-        SingleBase<ResourcesManager>.getInstance.LoadAsync<TextAsset>("BuffDataTemp",
-            "DataModule/", progressCallBack, ReadBuffTempComplete);
+        SingleBase<ResourcesManager>.getInstance.LoadAsync<TextAsset>(GameConfig.BuffDataTemp,
+            GameConfig.DataModulePath, progressCallBack, ReadBuffTempComplete);
     }
 
     private void ReadBuffTempComplete(TextAsset data)

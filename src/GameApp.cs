@@ -44,22 +44,22 @@ public class GameApp : SingletonMono<GameApp>
 
 	public static double LastLoginTime {
 		get {
-			return PlayerPrefsTools.GetData("LastLoginTimeKey", 0d);
+			return PlayerPrefsTools.GetData(PlayerPrefsKey.LastLoginTimeKey, 0d);
 		}
 		private set {
-			PlayerPrefsTools.SetData("LastLoginTimeKey", value);
+			PlayerPrefsTools.SetData(PlayerPrefsKey.LastLoginTimeKey, value);
 		}
 	}
 
 	public static double OffLineTime {
 		get {
-			if (PlayerPrefs.HasKey("OffLineTimeKey")) {
-				return PlayerPrefsTools.GetData("OffLineTimeKey", 0d);
+			if (PlayerPrefs.HasKey(PlayerPrefsKey.OffLineTimeKey)) {
+				return PlayerPrefsTools.GetData(PlayerPrefsKey.OffLineTimeKey, 0d);
 			}
 			return GameTool.GetTime();
 		}
 		private set {
-			PlayerPrefsTools.SetData("OffLineTimeKey", value);
+			PlayerPrefsTools.SetData(PlayerPrefsKey.OffLineTimeKey, value);
 		}
 	}
 
@@ -94,7 +94,7 @@ public class GameApp : SingletonMono<GameApp>
 
 	void OnStartUp()
 	{
-		SDKManager.LogEvent("entergametotal", "");
+		SDKManager.LogEvent(PointName.entergametotal, "");
 		SingleBase<DownloadGameConfig>.getInstance.DownloadConfig();
 		if (PlayerPrefs.HasKey(Application.version)) {
 			DicVersionTime[Application.version] = PlayerPrefsTools.GetData(Application.version, 0d);
@@ -217,8 +217,8 @@ public class GameApp : SingletonMono<GameApp>
 				case SceneType.Main:
 					SingletonMono<GameManager>.Instance.ChangeState(GameState.Ready);
 					SingletonMono<MapControl>.Instance.Init();
-					if (!PlayerPrefsTools.GetData("IsShowGuideAnimation", false)) {
-						PlayerPrefsTools.SetData("IsShowGuideAnimation", true);
+					if (!PlayerPrefsTools.GetData(PlayerPrefsKey.IsShowGuideAnimation, false)) {
+						PlayerPrefsTools.SetData(PlayerPrefsKey.IsShowGuideAnimation, true);
 						ShowGudieAnimation();
 					} else {
 						CheckOffLineReward();
@@ -296,7 +296,7 @@ public class GameApp : SingletonMono<GameApp>
 		yield return new WaitForSeconds(GuideAnimationDuration);
 		// The field is cleared first, so the skip below does not stop the task that is calling it.
 		taskGuideAnimation = null;
-		SDKManager.LogEvent("completeguide", "");
+		SDKManager.LogEvent(PointName.completeguide, "");
 		SkipGuideAnimation();
 	}
 
@@ -320,18 +320,18 @@ public class GameApp : SingletonMono<GameApp>
 		} else if (!isStart) {
 			CheckOffLineReward();
 		}
-		EventManager.Call("APPLICATION_PAUSE", pauseStatus);
+		EventManager.Call(EventNames.APPLICATION_PAUSE, pauseStatus);
 	}
 
 	void OnApplicationFocus(bool hasFocus)
 	{
-		EventManager.Call("APPLICATION_FOCUS");
+		EventManager.Call(EventNames.APPLICATION_FOCUS);
 	}
 
 	void OnApplicationQuit()
 	{
 		OffLineTime = GameTool.GetTime();
-		EventManager.Call("APPLICATION_Quit");
+		EventManager.Call(EventNames.APPLICATION_Quit);
 	}
 
 	int bannerLoadCd = 0;
@@ -340,7 +340,7 @@ public class GameApp : SingletonMono<GameApp>
 		while (true) {
 			yield return _waitForSeconds;
 			GameTime += 1;
-			EventManager.Call("ON_GAME_TIMER");
+			EventManager.Call(EventNames.ON_GAME_TIMER);
 			// The counter runs 0 through 15, so the banner and interstitial load fire every 16
 			// ticks.
 			if (bannerLoadCd == 15) {

@@ -37,7 +37,7 @@ public class GameManager : SingletonMono<GameManager>
     private void RefreshGameState()
     {
         // Listeners are notified before the state handlers run.
-        EventManager.Call("OnGameStateChange", _gameState);
+        EventManager.Call(EventNames.OnGameStateChange, _gameState);
         switch (GameState)
         {
             case GameState.Ready:
@@ -61,7 +61,7 @@ public class GameManager : SingletonMono<GameManager>
 
     private void OnGameing()
     {
-        SDKManager.LogEvent("entergame", "");
+        SDKManager.LogEvent(PointName.entergame, "");
         // A paused guide task is left alone; only a running, unpaused one is stopped.
         if (CheckFingerGuideTask != null && CheckFingerGuideTask.Running && !CheckFingerGuideTask.Paused)
         {
@@ -70,7 +70,7 @@ public class GameManager : SingletonMono<GameManager>
         }
 
         IsCheckFingerGuide = false;
-        EventManager.Call("ShowFingerGuide", false);
+        EventManager.Call(EventNames.ShowFingerGuide, false);
         UIManager.getInstance.Close<MainUI>();
         UIManager.getInstance.Open<BattleUI>();
         PlayerControl.Instance.StartGame();
@@ -136,7 +136,7 @@ public class GameManager : SingletonMono<GameManager>
     private void CheckFingerGuide()
     {
         // Only starts the hint timer when the saved flag is set.
-        if (PlayerPrefsTools.GetData("IsShowGuideAnimation", false))
+        if (PlayerPrefsTools.GetData(PlayerPrefsKey.IsShowGuideAnimation, false))
         {
             CheckFingerGuideTask = TaskManager.CreateTask(YieldCheckFingerGuide());
             CheckFingerGuideTask.Start();
@@ -153,6 +153,6 @@ public class GameManager : SingletonMono<GameManager>
     private void StartCheckFingerGuide()
     {
         IsCheckFingerGuide = true;
-        EventManager.Call("ShowFingerGuide", true);
+        EventManager.Call(EventNames.ShowFingerGuide, true);
     }
 }

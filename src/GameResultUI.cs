@@ -84,7 +84,7 @@ public class GameResultUI : UIBase
     int multiple = 0;
     void OnBtnCollectClick()
     {
-        SDKManager.LogEvent("resultNO", "");
+        SDKManager.LogEvent(PointName.resultNO, "");
         DoReward(1);
         // The interstitial is only shown on the non-video path, after the reward has been paid.
         SingletonMono<GameManager>.Instance.ShowInsertVideo();
@@ -105,7 +105,7 @@ public class GameResultUI : UIBase
         SingleBase<PlayerInfo>.getInstance.Cost(ItemType.Gold, myGold);
         SingleBase<UIManager>.getInstance.Close<GameResultUI>();
         SingletonMono<GameManager>.Instance.ChangeState(GameState.Ready);
-        EventManager.Call("ShowGoldAnimation", myGold);
+        EventManager.Call(EventNames.ShowGoldAnimation, myGold);
         // Experience is always the unmultiplied total; only gold is scaled by m.
         SingleBase<UIManager>.getInstance.GetView<MainUI>().OnShowAddExpAni(totalExp);
     }

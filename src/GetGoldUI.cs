@@ -40,7 +40,7 @@ public class GetGoldUI : UIBase
     {
         SingleBase<PlayerInfo>.getInstance.SendReward(ItemType.Gold, gold);
         SingleBase<UIManager>.getInstance.Close<GetGoldUI>();
-        EventManager.Call("ShowGoldAnimation",gold);
+        EventManager.Call(EventNames.ShowGoldAnimation,gold);
     }
     void OnBtnNoClick()
     {

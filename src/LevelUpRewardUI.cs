@@ -52,6 +52,6 @@ public class LevelUpRewardUI : UIBase
         double myGold = rewardGold * m;
         SingleBase<PlayerInfo>.getInstance.SendReward(ItemType.Gold, myGold);
         SingleBase<UIManager>.getInstance.Close<LevelUpRewardUI>();
-        EventManager.Call("ShowGoldAnimation",myGold);
+        EventManager.Call(EventNames.ShowGoldAnimation,myGold);
     }
 }

@@ -119,19 +119,19 @@ public class MainUI : UIBase
     protected override void OnActive()
     {
         base.OnActive();
-        EventManager.Add("ON_GAME_TIMER", OnGameTimer);
-        EventManager.Add("ItemNumChange", OnItemNumChange);
-        EventManager.Add("ShowGoldAnimation", ShowGoldAnimation);
-        EventManager.Add("ShowFingerGuide", ShowFingerGuide);
+        EventManager.Add(EventNames.ON_GAME_TIMER, OnGameTimer);
+        EventManager.Add(EventNames.ItemNumChange, OnItemNumChange);
+        EventManager.Add(EventNames.ShowGoldAnimation, ShowGoldAnimation);
+        EventManager.Add(EventNames.ShowFingerGuide, ShowFingerGuide);
     }
 
     protected override void OnDisActive()
     {
         base.OnDisActive();
-        EventManager.Remove("ON_GAME_TIMER", OnGameTimer);
-        EventManager.Remove("ItemNumChange", OnItemNumChange);
-        EventManager.Remove("ShowGoldAnimation", ShowGoldAnimation);
-        EventManager.Remove("ShowFingerGuide", ShowFingerGuide);
+        EventManager.Remove(EventNames.ON_GAME_TIMER, OnGameTimer);
+        EventManager.Remove(EventNames.ItemNumChange, OnItemNumChange);
+        EventManager.Remove(EventNames.ShowGoldAnimation, ShowGoldAnimation);
+        EventManager.Remove(EventNames.ShowFingerGuide, ShowFingerGuide);
     }
 
     protected override void Open()
@@ -140,7 +140,7 @@ public class MainUI : UIBase
         btnAddGold.gameObject.SetActive(SDKManager.IsEnabledAd(ADTrigger.AddGold));
         // When the guide animation flag is not set, every child except btnSkip is hidden and
         // nothing else is refreshed.
-        if (PlayerPrefsTools.GetData("IsShowGuideAnimation"))
+        if (PlayerPrefsTools.GetData(PlayerPrefsKey.IsShowGuideAnimation))
         {
             btnSkip.gameObject.SetActive(false);
             picGoldTemp.gameObject.SetActive(false);
@@ -227,7 +227,7 @@ public class MainUI : UIBase
 
     void OnBtnSkipClick()
     {
-        SDKManager.LogEvent("skipguide", "");
+        SDKManager.LogEvent(PointName.skipguide, "");
         SingletonMono<GameApp>.Instance.SkipGuideAnimation();
     }
 

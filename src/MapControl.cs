@@ -36,7 +36,7 @@ public class MapControl : SingletonMono<MapControl> {
     private TaskState taskResultTween;
     private Dictionary<int, List<RangeInfo>> dicRange = new Dictionary<int, List<RangeInfo>>();
     public void Init() {
-        EventManager.Add("OnGameStateChange", OnGameStateChange);
+        EventManager.Add(EventNames.OnGameStateChange, OnGameStateChange);
         ObsParent.position = PlayerPoint.position;
         PlayerControl.Instance.Init();
         PlayerStartPos = PlayerPoint.position;
@@ -160,7 +160,7 @@ public class MapControl : SingletonMono<MapControl> {
                     //障碍类别里面随机一个
                     int rindex = UnityEngine.Random.Range(0, items.Count);
                     ObsDataItem odata = items[rindex];
-                    ObsBase obsItem = PoolManager.Spawn<ObsBase>(odata.DataTemp.PrefabName, "Prefab/Game/Obs/", Vector3.zero, ObsParent);
+                    ObsBase obsItem = PoolManager.Spawn<ObsBase>(odata.DataTemp.PrefabName, GameConfig.ObsPrefabPath, Vector3.zero, ObsParent);
                     Vector3 prefabPos = GetObsRandomPos(dataItem, obsItem);
                     obsItem.transform.localPosition = prefabPos;
                     obsItem.transform.localRotation = Quaternion.identity;
@@ -290,7 +290,7 @@ public class MapControl : SingletonMono<MapControl> {
         // current.
         float divide = PlayerInfo.MaxDistance / MapItemLength + 1;
         for (int i = 0; i < divide; i++) {
-            Transform mapItem = PoolManager.Spawn<Transform>("Scene", "Prefab/Game/Scene/", Vector3.zero, SceneParent);
+            Transform mapItem = PoolManager.Spawn<Transform>("Scene", GameConfig.ScenePath, Vector3.zero, SceneParent);
             Vector3 sPos;
             if (i == 0) {
                 MapItem m1 = GetMapItem(false);
@@ -324,7 +324,7 @@ public class MapControl : SingletonMono<MapControl> {
         }
         List<RangeInfo> listRange = GetListGoldenRange(GoldenStartZ, GoldenEndZ);
         for (int i = 0; i < num; i++) {
-            ObsBase obsItem = PoolManager.Spawn<ObsBase>(itemdata.DataTemp.PrefabName, "Prefab/Game/Obs/", Vector3.zero, ObsParent);
+            ObsBase obsItem = PoolManager.Spawn<ObsBase>(itemdata.DataTemp.PrefabName, GameConfig.ObsPrefabPath, Vector3.zero, ObsParent);
             Vector3 prefabPos = GetGoldenObsRandomPos(listRange, obsItem);
             obsItem.transform.localPosition = prefabPos;
             obsItem.transform.localRotation = Quaternion.identity;

@@ -73,7 +73,7 @@ public class ObsBase : MonoBehaviour {
         set {
             isGolden = value;
             string mat = isGolden ? DataTemp.DataTemp.GoldenMaterial : dataTemp.DataTemp.Material;
-            MeshRenderer.material = ResourcesManager.Load<Material>(mat, "Prefab/Game/Obs/Materials/");
+            MeshRenderer.material = ResourcesManager.Load<Material>(mat, GameConfig.ObsMaterialPath);
             if (isGolden) {
                 GoldenShan.IsGolden = true;
             } else {
@@ -114,7 +114,7 @@ public class ObsBase : MonoBehaviour {
     }
     private void OnTriggerEnter(Collider other) {
         if (!IsDie && other.transform.IsChildOf(PlayerControl.Instance.BallPoint)) {
-            EventManager.Call("OnTriggerObs", this);
+            EventManager.Call(EventNames.OnTriggerObs, this);
         }
     }
     /// <summary>
@@ -137,8 +137,8 @@ public class ObsBase : MonoBehaviour {
         } else {
             SoundManager.getInstance.PlaySound(SoundName.ObsBoom, false);
         }
-        PoolManager.Spawn<Transform>("FTEM_Explosion_Side01", "Prefab/Effect/", transform.position+Vector3.up*1);
-       var p=  PoolManager.Spawn<ObsPriceItem>("ObsPriceItem", "Prefab/UI/Item/", new Vector3(transform.position.x, -70, transform.position.z));
+        PoolManager.Spawn<Transform>("FTEM_Explosion_Side01", GameConfig.EffectPath, transform.position+Vector3.up*1);
+       var p=  PoolManager.Spawn<ObsPriceItem>("ObsPriceItem", GameConfig.UIItemPath, new Vector3(transform.position.x, -70, transform.position.z));
         p.Show("+$" + GameTool.GoldToString(price), isGolden);
     }
     IEnumerator YieldDespawn(float time) {

@@ -57,6 +57,6 @@ public class OffLineUI : UIBase
         double myGold = rewardGold * m;
         SingleBase<PlayerInfo>.getInstance.SendReward(ItemType.Gold, myGold);
         SingleBase<UIManager>.getInstance.Close<OffLineUI>();
-        EventManager.Call("ShowGoldAnimation", myGold);
+        EventManager.Call(EventNames.ShowGoldAnimation, myGold);
     }
 }

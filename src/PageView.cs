@@ -55,7 +55,7 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         float width = GetComponent<RectTransform>().sizeDelta.x;
         Vector3 pos = Content.localPosition;
         Content.localPosition = new Vector3(-(page - 1) * width, pos.y, pos.z);
-        EventManager.Call("OnSkinPageChange", page);
+        EventManager.Call(EventNames.OnSkinPageChange, page);
     }
 
     /// <summary>

@@ -42,7 +42,7 @@ public class PlayerControl : SingletonMono<PlayerControl> {
             if (!isGoldenReward) {
                 GoldenCount = 0;
                 // 刷新黄金车数量
-                EventManager.Call("RefreshGoldenObsValue", null);
+                EventManager.Call(EventNames.RefreshGoldenObsValue, null);
                 // 冲击数量达到上限就执行超级返回
                 if (TriggerCount >= PlayerInfo.TriggerTotal) {
                     ChangeActorState(ActorState.SuperBack);
@@ -77,7 +77,7 @@ public class PlayerControl : SingletonMono<PlayerControl> {
         // Every assignment raises ActorStateChange, even when the state does not change.
         private set {
             actorState = value;
-            EventManager.Call("ActorStateChange");
+            EventManager.Call(EventNames.ActorStateChange);
         }
     }
 
@@ -109,9 +109,9 @@ public class PlayerControl : SingletonMono<PlayerControl> {
     public float CameraFieldOfViewMax = 60;
 
     public void Init() {
-        EventManager.Add("APPLICATION_FOCUS", APPLICATION_FOCUS);
-        EventManager.Add("OnTriggerObs", OnTriggerObs);
-        EventManager.Add("EquipSkinChange", OnEquipSkinChange);
+        EventManager.Add(EventNames.APPLICATION_FOCUS, APPLICATION_FOCUS);
+        EventManager.Add(EventNames.OnTriggerObs, OnTriggerObs);
+        EventManager.Add(EventNames.EquipSkinChange, OnEquipSkinChange);
         // 角色状态
         ChangeActorState(ActorState.Run);
         // 球初始位置
@@ -252,8 +252,8 @@ public class PlayerControl : SingletonMono<PlayerControl> {
         }
         // The first swipe ends the tutorial: the flag is saved and time resumes after the pause
         // set in ActionMove.
-        if (PlayerPrefsTools.GetData("IsGuideComplete", false) == false) {
-            PlayerPrefsTools.SetData("IsGuideComplete", true);
+        if (PlayerPrefsTools.GetData(PlayerPrefsKey.IsGuideComplete, false) == false) {
+            PlayerPrefsTools.SetData(PlayerPrefsKey.IsGuideComplete, true);
             Time.timeScale = 1;
             SingleBase<UIManager>.getInstance.GetView<BattleUI>().OnGuideActive(false);
         }
@@ -312,11 +312,11 @@ public class PlayerControl : SingletonMono<PlayerControl> {
         MoveDistance += num;
         // 当前移动距离
         Point.transform.Translate(Vector3.forward * num);
-        EventManager.Call("PlayerDistanceChange");
+        EventManager.Call(EventNames.PlayerDistanceChange);
         // 当前距离大于最大移动距离则执行移动完成执行返回
         if (MoveDistance >= maxDistance) {
             ChangeActorState(ActorState.Back);
-            if (PlayerPrefsTools.GetData("IsGuideComplete", false) == false) {
+            if (PlayerPrefsTools.GetData(PlayerPrefsKey.IsGuideComplete, false) == false) {
                 SingleBase<UIManager>.getInstance.GetView<BattleUI>().OnGuideActive(true);
                 // On a first-time run, time stops after the forward leg until the player swipes.
                 Time.timeScale = 0;
@@ -384,11 +384,11 @@ public class PlayerControl : SingletonMono<PlayerControl> {
             // 如果是黄金车则执行奖励机制
             if (obs.IsGolden) {
                 GoldenCount += 1;
-                EventManager.Call("RefreshGoldenObsValue");
+                EventManager.Call(EventNames.RefreshGoldenObsValue);
             }
             // 如果黄金车数量大于设定的数量则执行黄金车奖励
             if (GoldenCount >= GoldenTotal) {
-                SDKManager.LogEvent("goldtime");
+                SDKManager.LogEvent(PointName.goldtime);
                 IsGoldenReward = true;
                 SingleBase<SoundManager>.getInstance.PlaySound(SoundName.ShowTime);
                 SingleBase<UIManager>.getInstance.GetView<BattleUI>().ShowGoldenView();
@@ -434,13 +434,13 @@ public class PlayerControl : SingletonMono<PlayerControl> {
         }
         // Both the in-run ball and the menu ball are pooled, so the old instance is despawned
         // before its replacement is spawned.
-        objBall = PoolManager.Spawn(DataModuleManger.GetDataModule<SkinDataModule>().EquipSkin.DataTemp.Prefab, "Prefab/Game/BallRender/", Vector3.zero, BallPoint).gameObject;
+        objBall = PoolManager.Spawn(DataModuleManger.GetDataModule<SkinDataModule>().EquipSkin.DataTemp.Prefab, GameConfig.BallRenderPath, Vector3.zero, BallPoint).gameObject;
         objBall.transform.localPosition = Vector3.zero;
         objBall.transform.localRotation = Quaternion.identity;
         if (actorObjBall != null) {
             PoolManager.Despawn(actorObjBall);
         }
-        actorObjBall = PoolManager.Spawn(DataModuleManger.GetDataModule<SkinDataModule>().EquipSkin.DataTemp.Prefab, "Prefab/Game/BallRender/", Vector3.zero, ActorBallPoint).gameObject;
+        actorObjBall = PoolManager.Spawn(DataModuleManger.GetDataModule<SkinDataModule>().EquipSkin.DataTemp.Prefab, GameConfig.BallRenderPath, Vector3.zero, ActorBallPoint).gameObject;
         actorObjBall.transform.localPosition = Vector3.zero;
         actorObjBall.transform.localRotation = Quaternion.identity;
     }

@@ -66,12 +66,12 @@ public class PlayerInfo : SingleBase<PlayerInfo> {
     
     public void Init() {
         // 初始化各技能等级
-        dicPlayerSkillLevel[PlayerSkillType.TriggerTotal] = PlayerPrefsTools.GetData("PlayerSkillLevelKey" + PlayerSkillType.TriggerTotal.ToString(),1);
-        dicPlayerSkillLevel[PlayerSkillType.Distance] = PlayerPrefsTools.GetData("PlayerSkillLevelKey" + PlayerSkillType.Distance.ToString(),1);
-        dicPlayerSkillLevel[PlayerSkillType.OffLine] = PlayerPrefsTools.GetData("PlayerSkillLevelKey" + PlayerSkillType.OffLine.ToString(), 1);
+        dicPlayerSkillLevel[PlayerSkillType.TriggerTotal] = PlayerPrefsTools.GetData(PlayerPrefsKey.PlayerSkillLevelKey + PlayerSkillType.TriggerTotal.ToString(),1);
+        dicPlayerSkillLevel[PlayerSkillType.Distance] = PlayerPrefsTools.GetData(PlayerPrefsKey.PlayerSkillLevelKey + PlayerSkillType.Distance.ToString(),1);
+        dicPlayerSkillLevel[PlayerSkillType.OffLine] = PlayerPrefsTools.GetData(PlayerPrefsKey.PlayerSkillLevelKey + PlayerSkillType.OffLine.ToString(), 1);
         // 角色初始等级为1
-        currLevel = PlayerPrefsTools.GetData("PlayerCurrLevel", 1);
-        EventManager.Add("EquipSkinChange", OnEquipSkinChange);
+        currLevel = PlayerPrefsTools.GetData(PlayerPrefsKey.PlayerCurrLevel, 1);
+        EventManager.Add(EventNames.EquipSkinChange, OnEquipSkinChange);
         OnEquipSkinChange(null);
     }
     /// <summary>
@@ -91,7 +91,7 @@ public class PlayerInfo : SingleBase<PlayerInfo> {
             dicPlayerSkillLevel[skillType] += 1;
             SetPlayerSkillLevel(skillType, dicPlayerSkillLevel[skillType]);
             // 发送技能升级事件
-            EventManager.Call("PlayerSkillLevelUp", skillType);
+            EventManager.Call(EventNames.PlayerSkillLevelUp, skillType);
             return;
         }
         // 如果金币大于等于技能升级价格则执行技能升级
@@ -102,7 +102,7 @@ public class PlayerInfo : SingleBase<PlayerInfo> {
             // 花费技能升级消耗的金币
             Cost(ItemType.Gold, -playerData.GetData(currLevel).LevelUpCost);
             // 发送技能升级事件
-            EventManager.Call("PlayerSkillLevelUp", skillType);
+            EventManager.Call(EventNames.PlayerSkillLevelUp, skillType);
         }
     }
     public static void OnEquipSkinChange(object v) {
@@ -129,7 +129,7 @@ public class PlayerInfo : SingleBase<PlayerInfo> {
     /// <param name="skillType">技能类型</param>
     /// <param name="level">技能等级</param>
     void SetPlayerSkillLevel(PlayerSkillType skillType, int level) {
-        PlayerPrefsTools.SetData("PlayerSkillLevelKey" + skillType.ToString(), level);
+        PlayerPrefsTools.SetData(PlayerPrefsKey.PlayerSkillLevelKey + skillType.ToString(), level);
     }
     public static int MaxDistance {
         // Skill value plus skin buff, each truncated to int separately.
@@ -161,7 +161,7 @@ public class PlayerInfo : SingleBase<PlayerInfo> {
             SingleBase<SoundManager>.getInstance.PlaySound(SoundName.LevelUp);
             PlayerIsLevelUp = true;
         }
-        PlayerPrefsTools.SetData("PlayerCurrLevel", currLevel);
+        PlayerPrefsTools.SetData(PlayerPrefsKey.PlayerCurrLevel, currLevel);
     }
 
     /// <summary>
@@ -201,7 +201,7 @@ public class PlayerInfo : SingleBase<PlayerInfo> {
             SetItemType(type, num + value);
         }
 
-        EventManager.Call("ItemNumChange", type);
+        EventManager.Call(EventNames.ItemNumChange, type);
     }
     /// <summary>
     /// 获取物品奖励

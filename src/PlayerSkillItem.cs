@@ -135,17 +135,17 @@ public class PlayerSkillItem : UIBase
         base.OnActive();
         // Subscriptions live only while the item is active and are removed in OnDisActive, so a
         // hidden item stops reacting to level-ups, gold changes and the timer.
-        EventManager.Add("PlayerSkillLevelUp", OnPlayerSkillLevelUp);
-        EventManager.Add("ItemNumChange", OnItemNumChange);
-        EventManager.Add("ON_GAME_TIMER", ON_GAME_TIMER);
+        EventManager.Add(EventNames.PlayerSkillLevelUp, OnPlayerSkillLevelUp);
+        EventManager.Add(EventNames.ItemNumChange, OnItemNumChange);
+        EventManager.Add(EventNames.ON_GAME_TIMER, ON_GAME_TIMER);
     }
 
     protected override void OnDisActive()
     {
         base.OnDisActive();
-        EventManager.Remove("PlayerSkillLevelUp", OnPlayerSkillLevelUp);
-        EventManager.Remove("ItemNumChange", OnItemNumChange);
-        EventManager.Remove("ON_GAME_TIMER", ON_GAME_TIMER);
+        EventManager.Remove(EventNames.PlayerSkillLevelUp, OnPlayerSkillLevelUp);
+        EventManager.Remove(EventNames.ItemNumChange, OnItemNumChange);
+        EventManager.Remove(EventNames.ON_GAME_TIMER, ON_GAME_TIMER);
     }
 
     /// <summary>
@@ -207,13 +207,13 @@ public class PlayerSkillItem : UIBase
         switch (PlayerSkillType)
         {
             case PlayerSkillType.Distance:
-                SDKManager.LogEvent("lvlup2", "");
+                SDKManager.LogEvent(PointName.lvlup2, "");
                 break;
             case PlayerSkillType.OffLine:
-                SDKManager.LogEvent("lvlup3", "");
+                SDKManager.LogEvent(PointName.lvlup3, "");
                 break;
             case PlayerSkillType.TriggerTotal:
-                SDKManager.LogEvent("lvlup1", "");
+                SDKManager.LogEvent(PointName.lvlup1, "");
                 break;
         }
         // In free mode the upgrade is granted only in the video callback; the countdown is reset

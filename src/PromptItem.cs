@@ -23,7 +23,7 @@ public class PromptItem : MonoBehaviour
     {
         // Taken from the pool, so Show must reset every visual state rather than rely on prefab
         // defaults.
-        var promptItem = PoolManager.Spawn<PromptItem>("PromptItem", "Prefab/UI/Item/", pos, parent);
+        var promptItem = PoolManager.Spawn<PromptItem>("PromptItem", GameConfig.UIItemPath, pos, parent);
         promptItem.transform.rotation = quaternion;
         // Defaults to 0.01 scale, which suits placing the UI prefab in world space.
         promptItem.transform.localScale = Vector3.one * scale;

@@ -99,7 +99,7 @@ public class SkinDataModule : DataModuleBase
         // 设置装备
         EquipSkin.IsEquip = true;
 
-        EventManager.Call("EquipSkinChange", null);
+        EventManager.Call(EventNames.EquipSkinChange, null);
     }
 
     public SkinDataItem GetData(int id)
@@ -136,7 +136,7 @@ public class SkinDataModule : DataModuleBase
                 // unowned list.
                 int index = UnityEngine.Random.Range(0, notHaveList.Count);
                 notHaveList[index].IsHave = true;
-                EventManager.Call("GetNewSkin", notHaveList[index]);
+                EventManager.Call(EventNames.GetNewSkin, notHaveList[index]);
                 return notHaveList[index];
             }
 

@@ -50,15 +50,15 @@ public class SkinItem : UIBase
     protected override void OnActive()
     {
         base.OnActive();
-        EventManager.Add("EquipSkinChange", OnEquipSkinChange);
-        EventManager.Add("SelectSkinChange", OnSelectChange);
+        EventManager.Add(EventNames.EquipSkinChange, OnEquipSkinChange);
+        EventManager.Add(EventNames.SelectSkinChange, OnSelectChange);
     }
 
     protected override void OnDisActive()
     {
         base.OnDisActive();
-        EventManager.Remove("EquipSkinChange", OnEquipSkinChange);
-        EventManager.Remove("SelectSkinChange", OnSelectChange);
+        EventManager.Remove(EventNames.EquipSkinChange, OnEquipSkinChange);
+        EventManager.Remove(EventNames.SelectSkinChange, OnSelectChange);
     }
     /// <summary>
     /// 提供获得皮肤数据
@@ -119,6 +119,6 @@ public class SkinItem : UIBase
     {
         // Clicking broadcasts the selection to every active SkinItem, including this one, rather
         // than setting state locally.
-        EventManager.Call("SelectSkinChange", SkinDataItem);
+        EventManager.Call(EventNames.SelectSkinChange, SkinDataItem);
     }
 }

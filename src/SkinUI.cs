@@ -46,23 +46,23 @@ public class SkinUI : UIBase
         base.OnActive();
         // Listeners live only while the screen is active; OnDisActive removes these same three
         // handlers.
-        EventManager.Add("OnSkinPageChange", OnSkinPageChange);
-        EventManager.Add("SelectSkinChange", OnSelectChange);
-        EventManager.Add("GetNewSkin", Refresh);
+        EventManager.Add(EventNames.OnSkinPageChange, OnSkinPageChange);
+        EventManager.Add(EventNames.SelectSkinChange, OnSelectChange);
+        EventManager.Add(EventNames.GetNewSkin, Refresh);
     }
 
     protected override void OnDisActive()
     {
         base.OnDisActive();
-        EventManager.Remove("OnSkinPageChange", OnSkinPageChange);
-        EventManager.Remove("SelectSkinChange", OnSelectChange);
-        EventManager.Remove("GetNewSkin", Refresh);
+        EventManager.Remove(EventNames.OnSkinPageChange, OnSkinPageChange);
+        EventManager.Remove(EventNames.SelectSkinChange, OnSelectChange);
+        EventManager.Remove(EventNames.GetNewSkin, Refresh);
     }
 
     protected override void Open()
     {
         base.Open();
-        SDKManager.LogEvent("enterskin");
+        SDKManager.LogEvent(PointName.enterskin);
         Refresh(null);
     }
 
@@ -106,7 +106,7 @@ public class SkinUI : UIBase
         {
             if (i >= listPageItem.Count)
             {
-                SkinPageItem item = GameObject.Instantiate<SkinPageItem>(ResourcesManager.Load<SkinPageItem>("SkinPageItem", "Prefab/UI/Item/"));
+                SkinPageItem item = GameObject.Instantiate<SkinPageItem>(ResourcesManager.Load<SkinPageItem>("SkinPageItem", GameConfig.UIItemPath));
                 item.transform.SetParent(grid);
                 item.transform.localScale = Vector3.one;
                 item.transform.localPosition = Vector3.zero;

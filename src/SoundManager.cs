@@ -23,7 +23,7 @@ public class SoundManager : SingleBase<SoundManager>
 		get { return isSound; }
 		set { 
 			isSound = value;
-			PlayerPrefsTools.SetData("SoundKey", value);
+			PlayerPrefsTools.SetData(PlayerPrefsKey.SoundKey, value);
 		}
 	}
 
@@ -31,7 +31,7 @@ public class SoundManager : SingleBase<SoundManager>
 		get { return isVibrate; }
 		set { 
 			isVibrate = value;
-			PlayerPrefsTools.SetData("VibrateKey", value);
+			PlayerPrefsTools.SetData(PlayerPrefsKey.VibrateKey, value);
 		}
 	}
 
@@ -41,8 +41,8 @@ public class SoundManager : SingleBase<SoundManager>
 	public void Init()
 	{
 		// With no saved setting, sound and vibration both default to on.
-		isSound = PlayerPrefsTools.GetData("SoundKey", true);
-		isVibrate = PlayerPrefsTools.GetData("VibrateKey", true);
+		isSound = PlayerPrefsTools.GetData(PlayerPrefsKey.SoundKey, true);
+		isVibrate = PlayerPrefsTools.GetData(PlayerPrefsKey.VibrateKey, true);
 	}
 
 	public void PlaySound(SoundName soundName, bool isBgm = false)
