@@ -5,6 +5,6 @@ public class ChainLinkJoint : MonoBehaviour
     {
         // Each link hinges to its parent's Rigidbody, so the hierarchy order decides the chain
         // order.
-        transform.GetComponent<HingeJoint>().connectedBody = transform.parent.GetComponent<Rigidbody>(); ;
+        transform.GetComponent<HingeJoint>().connectedBody = transform.parent.GetComponent<Rigidbody>();
     }
 }

@@ -146,7 +146,7 @@ public class GameManager : SingletonMono<GameManager>
     private IEnumerator YieldCheckFingerGuide()
     {
         // Hint appears after the configured delay unless play starts first.
-        yield return new WaitForSeconds((float) GameConfig.CheckFingerGuideTime);
+        yield return new WaitForSeconds(GameConfig.CheckFingerGuideTime);
         StartCheckFingerGuide();
     }
 

@@ -82,10 +82,9 @@ public class LoadSceneUI : UIBase
 
     void RefreshProgress(float p)
     {
-        float value = p;
-        picSlider.fillAmount = value;
+        picSlider.fillAmount = p;
         // Percentage is truncated, e.g. 0.999 shows "(99%)".
-        lblSlider.text = string.Format("({0}%)", (int)(value * 100));
+        lblSlider.text = string.Format("({0}%)", (int)(p * 100));
     }
 
     protected override void Close()

@@ -168,7 +168,7 @@ public class MainUI : UIBase
                 var child = transform.GetChild(i);
                 // Hides btnSkip by matching its name, so any child whose name contains "btnSkip"
                 // is hidden too.
-                child.gameObject.SetActive(!(child.name.Contains("btnSkip")));
+                child.gameObject.SetActive(!child.name.Contains("btnSkip"));
             }
             btnSkin.gameObject.SetActive(SDKManager.IsEnabledAd(ADTrigger.GetSkin));
         }
@@ -367,7 +367,7 @@ public class MainUI : UIBase
                     // 20 needed of 80 gained fills to 1 in 0.125 s.
                     double remainExp = PlayerInfo.PlayerDataModule.GetCurrData.DataTemp.Exp - SingleBase<PlayerInfo>.getInstance.CurrExp;
                     float endValue = (float)(remainExp / addExp);
-                    float timeValue = (0.5f * endValue);
+                    float timeValue = 0.5f * endValue;
                     picLevelSliderVlaue.DOFillAmount(1, timeValue).OnComplete(() =>
                     {
                         // Overflow and remaining time are passed but OnPlayerLevelUp applies the
@@ -434,7 +434,7 @@ public class MainUI : UIBase
             {
                 if (playerSkillItemArray[i].IsCanGoldLevelUp)
                 {
-                    index = (i);
+                    index = i;
                 }
             }
             if (index == -1)
@@ -443,7 +443,7 @@ public class MainUI : UIBase
                 {
                     if (playerSkillItemArray[i].IsCanLevelUp)
                     {
-                        index = (i);
+                        index = i;
                     }
                 }
             }

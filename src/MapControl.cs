@@ -88,8 +88,7 @@ public class MapControl : SingletonMono<MapControl> {
         float m_speed = 0;
         ActorState pState = PlayerControl.Instance.ActorState;
         if (pState == ActorState.Run) {
-            float ActorRunSpeed = PlayerControl.Instance.ActorRunSpeed;
-            m_speed = ActorRunSpeed * Time.deltaTime * -1;
+            m_speed = PlayerControl.Instance.ActorRunSpeed * Time.deltaTime * -1;
             for (int i = 0; i < MapArray.Length; i++) {
                 MapArray[i].Move(m_speed);
             }

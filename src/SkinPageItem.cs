@@ -6,7 +6,7 @@ public class SkinPageItem : UIBase
     /// <summary>
     /// 角色皮肤管理界面实例对象数组，数量默认6
     /// </summary>
-    SkinItem[] skinArray = new SkinItem[6];
+    SkinItem[] skinArray = new SkinItem[Count];
 
     /// <summary>
     /// 表示角色皮肤管理界面数量
