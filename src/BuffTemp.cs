@@ -81,26 +81,26 @@ public class BuffTemp
     /// </summary>
     public void SetData(string data)
     {
-        string[] s = data.Split(',');
-        tempID = int.Parse(s[0]);
-        buffName = s[1];
-        buffType = (BuffType) int.Parse(s[2]);
-        buffExecuteType = (BuffExecuteType) int.Parse(s[3]);
-        string[] s2 = s[4].Split('-');
+        string[] fields = data.Split(',');
+        tempID = int.Parse(fields[0]);
+        buffName = fields[1];
+        buffType = (BuffType) int.Parse(fields[2]);
+        buffExecuteType = (BuffExecuteType) int.Parse(fields[3]);
+        string[] covers = fields[4].Split('-');
         listCoverBuff.Clear();
-        for (int i = 0; i < s2.Length; i++)
+        for (int i = 0; i < covers.Length; i++)
         {
             // An empty covers field gives an empty list instead of a parse error.
-            if (!string.IsNullOrEmpty(s2[i]))
+            if (!string.IsNullOrEmpty(covers[i]))
             {
-                listCoverBuff.Add(int.Parse(s2[i]));
+                listCoverBuff.Add(int.Parse(covers[i]));
             }
         }
 
         // Numbers use a '.' decimal point whatever the system's culture.
-        delay = float.Parse(s[5], CultureInfo.InvariantCulture);
-        duration = float.Parse(s[6], CultureInfo.InvariantCulture);
-        interval = float.Parse(s[7], CultureInfo.InvariantCulture);
-        buffValue = float.Parse(s[8], CultureInfo.InvariantCulture);
+        delay = float.Parse(fields[5], CultureInfo.InvariantCulture);
+        duration = float.Parse(fields[6], CultureInfo.InvariantCulture);
+        interval = float.Parse(fields[7], CultureInfo.InvariantCulture);
+        buffValue = float.Parse(fields[8], CultureInfo.InvariantCulture);
     }
 }

@@ -40,8 +40,8 @@ public class DownloadGameConfig : SingleBase<DownloadGameConfig>
                         // Trailing items that make less than a full group are ignored, so 7
                         // numbers give 2 entries.
                         GameConfig.DicInsertVideoConfig.Clear();
-                        int num = data.InsertConfig.Length / 3;
-                        for (int i = 0; i < num; i++)
+                        int entryCount = data.InsertConfig.Length / 3;
+                        for (int i = 0; i < entryCount; i++)
                         {
                             // The keys are new arrays each time, so the dictionary compares them
                             // by reference and never treats two of them as equal.

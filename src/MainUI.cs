@@ -335,15 +335,15 @@ public class MainUI : UIBase
     {
         get
         {
-            bool is2 = false;
+            bool canLevelUp = false;
             for (int i = 0; i < playerSkillItemArray.Length; i++)
             {
                 if (playerSkillItemArray[i].IsCanGoldLevelUp)
                 {
-                    is2 = true; break;
+                    canLevelUp = true; break;
                 }
             }
-            return is2;
+            return canLevelUp;
         }
     }
     /// <summary>

@@ -82,7 +82,7 @@ public class MapControl : SingletonMono<MapControl> {
     }
     /// <summary>
     /// The ground moves toward the player rather than the player moving, and only while the actor
-    /// is Idle.
+    /// is in Run, its idle state.
     /// </summary>
     private void CheckSceneScroll() {
         float m_speed = 0;
@@ -309,7 +309,7 @@ public class MapControl : SingletonMono<MapControl> {
     /// obstacles are spread over a grid that covers it.
     /// </summary>
     public void LoadGoldenReward(int obsId) {
-        int num = PlayerControl.Instance.GoldenRefreshTotal;
+        int refreshTotal = PlayerControl.Instance.GoldenRefreshTotal;
         ObsDataItem itemdata = this.ObsDataModule.GetData(obsId);
         this.GoldenStartZ = PlayerPoint.position.z - 10;
         this.GoldenEndZ = this.GoldenStartZ - PlayerControl.Instance.GoldenTotalRefreshRange;
@@ -322,7 +322,7 @@ public class MapControl : SingletonMono<MapControl> {
             }
         }
         List<RangeInfo> listRange = GetListGoldenRange(GoldenStartZ, GoldenEndZ);
-        for (int i = 0; i < num; i++) {
+        for (int i = 0; i < refreshTotal; i++) {
             ObsBase obsItem = PoolManager.Spawn<ObsBase>(itemdata.DataTemp.PrefabName, GameConfig.ObsPrefabPath, Vector3.zero, ObsParent);
             Vector3 prefabPos = GetGoldenObsRandomPos(listRange, obsItem);
             obsItem.transform.localPosition = prefabPos;

@@ -304,14 +304,14 @@ public class PlayerControl : SingletonMono<PlayerControl> {
     private void ActionMove() {
         // Speed is chosen so the full maxDistance takes ActionTime seconds; e.g. 100 units over 2s
         // moves 50 units per second.
-        var num = maxDistance / ActionTime * Time.deltaTime;
+        var step = maxDistance / ActionTime * Time.deltaTime;
         // The last step is trimmed so the ball stops exactly at maxDistance.
-        if (MoveDistance + num > maxDistance) {
-            num = maxDistance - MoveDistance;
+        if (MoveDistance + step > maxDistance) {
+            step = maxDistance - MoveDistance;
         }
-        MoveDistance += num;
+        MoveDistance += step;
         // 当前移动距离
-        Point.transform.Translate(Vector3.forward * num);
+        Point.transform.Translate(Vector3.forward * step);
         EventManager.Call(EventNames.PlayerDistanceChange);
         // 当前距离大于最大移动距离则执行移动完成执行返回
         if (MoveDistance >= maxDistance) {
@@ -330,7 +330,7 @@ public class PlayerControl : SingletonMono<PlayerControl> {
 
     private void BackMove() {
         // 返回前延迟
-        float num = 0;
+        float step = 0;
         // Waits BackDelay seconds before moving back.
         if (backDelay < BackDelay) {
             backDelay += Time.deltaTime;
@@ -338,9 +338,9 @@ public class PlayerControl : SingletonMono<PlayerControl> {
         else {
             // The return runs at a fixed BackMoveSpeed and is not clamped, so it may overshoot
             // backMaxDistance slightly on the last frame.
-            num = Time.deltaTime * BackMoveSpeed;
-            MoveDistance += num;
-            Point.transform.Translate(Vector3.forward * num * -1);
+            step = Time.deltaTime * BackMoveSpeed;
+            MoveDistance += step;
+            Point.transform.Translate(Vector3.forward * step * -1);
             // 剩余返回距离小于等于35时执行球回正
             if (backMaxDistance - MoveDistance <= 35) {
                 // This is restarted every frame inside the last 35 units until the run ends.
@@ -359,12 +359,12 @@ public class PlayerControl : SingletonMono<PlayerControl> {
         else {
             // Speed is based on maxDistance over SuperBackTime, while the distance covered is
             // capped at backMaxDistance.
-            var num = maxDistance / SuperBackTime * Time.deltaTime;
-            if (MoveDistance + num > backMaxDistance) {
-                num = backMaxDistance - MoveDistance;
+            var step = maxDistance / SuperBackTime * Time.deltaTime;
+            if (MoveDistance + step > backMaxDistance) {
+                step = backMaxDistance - MoveDistance;
             }
-            MoveDistance += num;
-            Point.transform.Translate(Vector3.forward * num * -1);
+            MoveDistance += step;
+            Point.transform.Translate(Vector3.forward * step * -1);
             // 剩余返回距离小于等于55时执行球回正
             if (backMaxDistance - MoveDistance <= 55) {
                 BallPoint.DOLocalMove(new Vector3(0, 10, -45), 0.5f);

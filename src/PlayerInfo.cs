@@ -190,15 +190,15 @@ public class PlayerInfo : SingleBase<PlayerInfo> {
             SetItemType(type, value);
         }
         else {
-            var num = GetItemType(type);
+            var current = GetItemType(type);
             // 如果当前为经验，且当前经验加需要花费或增加的大于当前等级的所需经验
-            if (type == ItemType.Exp && num + value >= PlayerDataModule.GetCurrData.DataTemp.Exp) {
-                num = 0;
+            if (type == ItemType.Exp && current + value >= PlayerDataModule.GetCurrData.DataTemp.Exp) {
+                current = 0;
                 value = 0;
                 PlayerLevelUp();
             }
 
-            SetItemType(type, num + value);
+            SetItemType(type, current + value);
         }
 
         EventManager.Call(EventNames.ItemNumChange, type);

@@ -120,11 +120,11 @@ public class SkinUI : UIBase
             }
             if (i >= listPageIndex.Count)
             {
-                Image rawImage = new GameObject("PageIndex").AddComponent<Image>();
-                rawImage.transform.SetParent(groupPageIndex);
-                rawImage.transform.localScale = Vector3.one;
-                rawImage.transform.localPosition = Vector3.zero;
-                listPageIndex.Add(rawImage);
+                Image pageIndex = new GameObject("PageIndex").AddComponent<Image>();
+                pageIndex.transform.SetParent(groupPageIndex);
+                pageIndex.transform.localScale = Vector3.one;
+                pageIndex.transform.localPosition = Vector3.zero;
+                listPageIndex.Add(pageIndex);
             }
             else
             {
