@@ -8,7 +8,7 @@ using Xunit;
 using static GameBoot;
 
 /// <summary>
-/// Issue 5: every rewarded-ad path as the player takes it (the host answers each ad with "ad ok" or
+/// Every rewarded-ad path as the player takes it (the host answers each ad with "ad ok" or
 /// "ad fail"), the interstitial, the skin screen, and the ad rules.
 /// </summary>
 public class AdTests

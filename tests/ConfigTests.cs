@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the remote game config, served by an in-test HttpListener on 127.0.0.1 with
+/// The remote game config, served by an in-test HttpListener on 127.0.0.1 with
 /// UNITY_URL_BASE pointing the game's config URL at it.
 /// </summary>
 public class ConfigTests
