@@ -15,7 +15,7 @@ public class BattleUI : UIBase
     /// <summary>
     /// 获得奖励界面
     /// </summary>
-    private GameObject grouoShowTime = null;
+    private GameObject groupShowTime = null;
     /// <summary>
     /// 金币飞行动画父节点
     /// </summary>
@@ -72,7 +72,7 @@ public class BattleUI : UIBase
         lblTotalGold = GetChildElement<Text>("lblTotalGold");
         lblDistance = GetChildElement<Text>("lblDistance");
         objGuide = GetChildElement<Transform>("picGuide").gameObject;
-        grouoShowTime = GetChildElement<Transform>("GroupShowTime").gameObject;
+        groupShowTime = GetChildElement<Transform>("GroupShowTime").gameObject;
         goldAnimation = GetChildElement<RectTransform>("GoldAnimation");
         goldTweenScale = lblTotalGold.GetComponent<Tween.TweenScale>();
         lblResultGold = GetChildElement<Text>("lblResultGold");
@@ -342,7 +342,7 @@ public class BattleUI : UIBase
     /// </summary>
     public void ShowGoldenView()
     {
-        grouoShowTime.SetActive(SingletonMono<PlayerControl>.Instance.IsGoldenReward);
+        groupShowTime.SetActive(SingletonMono<PlayerControl>.Instance.IsGoldenReward);
     }
     public void ShowGoldAnimation(double gold, Vector3 pos)
     {

@@ -99,7 +99,7 @@ public class GameApp : SingletonMono<GameApp>
 		if (PlayerPrefs.HasKey(Application.version)) {
 			DicVersionTime[Application.version] = PlayerPrefsTools.GetData(Application.version, 0d);
 		}
-		GameTool.GetServetTime();
+		GameTool.GetServerTime();
 		NormalFont = fontText.font;
 		LanguageManager.SetNormalLanguage();
 		SingleBase<DataModuleManger>.getInstance.RegisterDataModule();
@@ -219,7 +219,7 @@ public class GameApp : SingletonMono<GameApp>
 					SingletonMono<MapControl>.Instance.Init();
 					if (!PlayerPrefsTools.GetData(PlayerPrefsKey.IsShowGuideAnimation, false)) {
 						PlayerPrefsTools.SetData(PlayerPrefsKey.IsShowGuideAnimation, true);
-						ShowGudieAnimation();
+						ShowGuideAnimation();
 					} else {
 						CheckOffLineReward();
 						Destroy(SingletonMono<MapControl>.Instance.GuideAnimationParent);
@@ -256,21 +256,21 @@ public class GameApp : SingletonMono<GameApp>
 	void CheckOffLineReward()
 	{
 		bool isCheat;
-		long nowTiem = GameTool.GetTime();
+		long nowTime = GameTool.GetTime();
 		// A clock earlier than this version's first launch or the last login counts as cheating.
 		// LastLoginTime only moves forward on a check that passes.
-		if (nowTiem < GetVersionTime()) {
+		if (nowTime < GetVersionTime()) {
 			isCheat = true;
-		} else if (nowTiem < LastLoginTime) {
+		} else if (nowTime < LastLoginTime) {
 			isCheat = true;
 		} else {
 			isCheat = false;
-			LastLoginTime = nowTiem;
+			LastLoginTime = nowTime;
 		}
 		// With no stored OffLineTime the getter returns the current time, so the gap is 0 and
 		// nothing is paid.
 		if (!isCheat && OffLineTime > 0) {
-			double time = nowTiem - OffLineTime;
+			double time = nowTime - OffLineTime;
 			// A gap of a minute or more goes through OffLineUI. A shorter gap pays gold pro rata,
 			// e.g. 30 s at OffLineReward 10 gives 30 * 10 / 60 = 5.
 			if (time >= 60) {
@@ -284,14 +284,14 @@ public class GameApp : SingletonMono<GameApp>
 		}
 	}
 
-	void ShowGudieAnimation()
+	void ShowGuideAnimation()
 	{
 		SingletonMono<MapControl>.Instance.GuideAnimationParent.SetActive(true);
-		taskGuideAnimation = TaskManager.CreateTask(OnGuideAniamtionEnd());
+		taskGuideAnimation = TaskManager.CreateTask(OnGuideAnimationEnd());
 		taskGuideAnimation.Start();
 	}
 
-	IEnumerator OnGuideAniamtionEnd()
+	IEnumerator OnGuideAnimationEnd()
 	{
 		yield return new WaitForSeconds(GuideAnimationDuration);
 		// The field is cleared first, so the skip below does not stop the task that is calling it.

@@ -76,7 +76,7 @@ public class GameResultUI : UIBase
         lblGold.text = "$" + GameTool.GoldToString(gold);
         // Unity's int Range excludes the upper bound, so the multiplier is 2 to 7.
         multiple = Random.Range(2, 8);
-        lblMultiple.text = GameTool.ToLangeuage(1008).Replace("#", multiple.ToString());
+        lblMultiple.text = GameTool.ToLanguage(1008).Replace("#", multiple.ToString());
     }
 
     double gold = 0;

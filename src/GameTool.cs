@@ -21,7 +21,7 @@ public static class GameTool
     /// <summary>
     /// Server time in whole seconds since 1970; there is no time server, so the device clock.
     /// </summary>
-    public static long GetServetTime()
+    public static long GetServerTime()
     {
         return GetTime();
     }
@@ -99,7 +99,7 @@ public static class GameTool
     /// <summary>
     /// Text id in the current language; the id itself when there is none.
     /// </summary>
-    public static string ToLangeuage(int id)
+    public static string ToLanguage(int id)
     {
         LanguageDataItem item = DataModuleManger.GetDataModule<LanguageDataModule>().GetItemDataById(id);
         string text = item == null ? null : item.DataTemp.GetText(LanguageManager.NowLanguage);

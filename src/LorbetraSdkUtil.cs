@@ -43,25 +43,25 @@ public class LorbetraSdkUtil : MonoBehaviour
     public void OnAdCallback(string positionAdResult)
     {
         var resultsArray = positionAdResult.Split('|');
-        string postionName = resultsArray[0];
+        string positionName = resultsArray[0];
         string result = resultsArray.Length > 1 ? resultsArray[1] : "0";
-        if (callbackMap.ContainsKey(postionName) && callbackMap[postionName] != null)
+        if (callbackMap.ContainsKey(positionName) && callbackMap[positionName] != null)
         {
-            callbackMap[postionName](result == "0");
+            callbackMap[positionName](result == "0");
         }
     }
 
-    public void CreateAd(string adPostionName, System.Action<bool> callback = null)
+    public void CreateAd(string adPositionName, System.Action<bool> callback = null)
     {
         // The callback is stored before the native call, so an answer that arrives quickly is not
         // lost.
-        callbackMap[adPostionName] = callback;
+        callbackMap[adPositionName] = callback;
         try
         {
             using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
                 AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-                jo.Call("unityShowAd", adPostionName, CALLBACK_OBJ, "OnAdCallback");
+                jo.Call("unityShowAd", adPositionName, CALLBACK_OBJ, "OnAdCallback");
             }
         }
         catch (System.Exception e)
@@ -73,7 +73,7 @@ public class LorbetraSdkUtil : MonoBehaviour
     /// <summary>
     /// Returns false when the native call throws, for example when not running on Android.
     /// </summary>
-    public bool IsEnabledAd(string adPostionName)
+    public bool IsEnabledAd(string adPositionName)
     {
         bool result = false;
         try
@@ -81,7 +81,7 @@ public class LorbetraSdkUtil : MonoBehaviour
             using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
                 AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-                result = jo.Call<bool>("unityIsEnabledAd", adPostionName);
+                result = jo.Call<bool>("unityIsEnabledAd", adPositionName);
             }
         }
         catch (System.Exception e)

@@ -28,7 +28,7 @@ public class MainUI : UIBase
     Transform groupDiamond;
     Button btnSkin;
 
-    Image picLevelSliderVlaue;
+    Image picLevelSliderValue;
     Text lblPlayerCurrLevel;
     Text lblPlayerNextLevel;
 
@@ -93,7 +93,7 @@ public class MainUI : UIBase
         lblGoldValue = groupGold.FindObj<Text>("lblValue");
         lblDiamondValue = groupDiamond.FindObj<Text>("lblValue");
         twnGoldScale = groupGold.FindObj<TweenScale>("picIcon");
-        picLevelSliderVlaue = this.GetChildElement<Image>("picLevelSliderValue");
+        picLevelSliderValue = this.GetChildElement<Image>("picLevelSliderValue");
         lblPlayerCurrLevel = this.GetChildElement<Text>("lblNowLevel");
         lblPlayerNextLevel = this.GetChildElement<Text>("lblNextLevel");
 
@@ -357,7 +357,7 @@ public class MainUI : UIBase
             if (PlayerInfo.PlayerDataModule.GetCurrData.IsMaxLevel)
             {
                 float endValue = (float)((SingleBase<PlayerInfo>.getInstance.CurrExp + addExp) / PlayerInfo.PlayerDataModule.GetCurrData.DataTemp.Exp);
-                picLevelSliderVlaue.DOFillAmount(endValue, 1f);
+                picLevelSliderValue.DOFillAmount(endValue, 1f);
             }
             else
             {
@@ -368,7 +368,7 @@ public class MainUI : UIBase
                     double remainExp = PlayerInfo.PlayerDataModule.GetCurrData.DataTemp.Exp - SingleBase<PlayerInfo>.getInstance.CurrExp;
                     float endValue = (float)(remainExp / addExp);
                     float timeValue = 0.5f * endValue;
-                    picLevelSliderVlaue.DOFillAmount(1, timeValue).OnComplete(() =>
+                    picLevelSliderValue.DOFillAmount(1, timeValue).OnComplete(() =>
                     {
                         // Overflow and remaining time are passed but OnPlayerLevelUp applies the
                         // full allAddExp in one step.
@@ -378,7 +378,7 @@ public class MainUI : UIBase
                 else
                 {
                     float endValue = (float)(SingleBase<PlayerInfo>.getInstance.CurrExp + addExp) / PlayerInfo.PlayerDataModule.GetCurrData.DataTemp.Exp;
-                    picLevelSliderVlaue.DOFillAmount(endValue, 0.5f).OnComplete(() =>
+                    picLevelSliderValue.DOFillAmount(endValue, 0.5f).OnComplete(() =>
                     {
                         AddExp(addExp);
                     });
@@ -387,14 +387,14 @@ public class MainUI : UIBase
         }
         else
         {
-            picLevelSliderVlaue.fillAmount = SingleBase<PlayerInfo>.getInstance.ExpValue;
+            picLevelSliderValue.fillAmount = SingleBase<PlayerInfo>.getInstance.ExpValue;
             lblPlayerCurrLevel.text = SingleBase<PlayerInfo>.getInstance.CurrLevel.ToString();
             lblPlayerNextLevel.text = SingleBase<PlayerInfo>.getInstance.NextLevel.ToString();
         }
     }
     void OnPlayerLevelUp(double addExp, float timeValue,double allAddExp)
     {
-        picLevelSliderVlaue.fillAmount = 0;
+        picLevelSliderValue.fillAmount = 0;
         AddExp(allAddExp);
         // Labels are set from CurrLevel and NextLevel read after AddExp has run.
         lblPlayerCurrLevel.text = SingleBase<PlayerInfo>.getInstance.CurrLevel.ToString();
@@ -407,7 +407,7 @@ public class MainUI : UIBase
         CheckPlayerLevelUp();
     }
 
-    Dictionary<int, Vector3> dicFigherPos = new Dictionary<int, Vector3>()
+    Dictionary<int, Vector3> dicFingerPos = new Dictionary<int, Vector3>()
     {
         { 0,new Vector3(-296,400,0)},
         { 1,new Vector3(19,400,0)},
@@ -455,8 +455,8 @@ public class MainUI : UIBase
                 {
                     fingerPointIndex = index;
                     // The finger bobs 100 units upward from the fixed position of that skill slot.
-                    picFinger.from = dicFigherPos[index];
-                    picFinger.to = new Vector3(dicFigherPos[index].x, dicFigherPos[index].y + 100, 0);
+                    picFinger.from = dicFingerPos[index];
+                    picFinger.to = new Vector3(dicFingerPos[index].x, dicFingerPos[index].y + 100, 0);
                     picFinger.OnReset();
                     picFinger.PlayForward();
                 }

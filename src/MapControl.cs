@@ -64,8 +64,8 @@ public class MapControl : SingletonMono<MapControl> {
         if (PlayerPoint != null && PlayerControl.Instance.ActorState == ActorState.Run) {
             MapItem map = GetMapItem(true);
             Vector3 npos = map.transform.position;
-            float dFoward = GetPlayerByMapDistance(map, true);
-            if (dFoward <= 105f) {
+            float dForward = GetPlayerByMapDistance(map, true);
+            if (dForward <= 105f) {
                 float z = npos.z + MapItemLength;
                 MapItem newItem = GetMapItem(false);
                 newItem.SetPosition(z);
@@ -95,12 +95,12 @@ public class MapControl : SingletonMono<MapControl> {
         }
     }
     /// <summary>
-    /// isFoward picks the distance to the piece's end point, otherwise to its start point; always
+    /// isForward picks the distance to the piece's end point, otherwise to its start point; always
     /// non-negative.
     /// </summary>
-    private float GetPlayerByMapDistance(MapItem map, bool isFoward) {
+    private float GetPlayerByMapDistance(MapItem map, bool isForward) {
         float d = 0;
-        if (isFoward) {
+        if (isForward) {
             d = Mathf.Abs(PlayerPoint.position.z - map.EndPoint.position.z);
         }
         else {

@@ -35,10 +35,10 @@ public class PlayerInfo : SingleBase<PlayerInfo> {
     public double CurrExp { get => GetItemType(ItemType.Exp); }
     public float ExpValue {
         get {
-            var cosetValue = PlayerDataModule.GetCurrData.DataTemp.Exp;
+            var costValue = PlayerDataModule.GetCurrData.DataTemp.Exp;
             // Fraction of the current level's experience requirement; for example, 30 of 120 gives
             // 0.25.
-            return (float)CurrExp / cosetValue;
+            return (float)CurrExp / costValue;
         }
     }
     // 玩家技能

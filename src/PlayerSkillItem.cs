@@ -156,7 +156,7 @@ public class PlayerSkillItem : UIBase
     {
         playerSkillDataItem = PlayerInfo.PlayerSkillDataModule.GetData(playerSkillType);
         PlayerSkillType = playerSkillType;
-        lblSkillName.text = GameTool.ToLangeuage(playerSkillDataItem.DataTemp.SkillName);
+        lblSkillName.text = GameTool.ToLanguage(playerSkillDataItem.DataTemp.SkillName);
         RefreshSkillValue();
     }
     /// <summary>
@@ -261,13 +261,13 @@ public class PlayerSkillItem : UIBase
             case PlayerSkillType.Distance:
                 // Each skill type shows its value with a different localized suffix; OffLine is
                 // formatted as gold with a "$" prefix.
-                lblSkillValue.text = playerSkillDataItem.GetCurrData.SkillValue.ToString() + GameTool.ToLangeuage(1005);
+                lblSkillValue.text = playerSkillDataItem.GetCurrData.SkillValue.ToString() + GameTool.ToLanguage(1005);
                 break;
             case PlayerSkillType.OffLine:
-                lblSkillValue.text = "$" + GameTool.GoldToString(playerSkillDataItem.GetCurrData.SkillValue) + GameTool.ToLangeuage(1006);
+                lblSkillValue.text = "$" + GameTool.GoldToString(playerSkillDataItem.GetCurrData.SkillValue) + GameTool.ToLanguage(1006);
                 break;
             case PlayerSkillType.TriggerTotal:
-                lblSkillValue.text = playerSkillDataItem.GetCurrData.SkillValue.ToString() + GameTool.ToLangeuage(1007);
+                lblSkillValue.text = playerSkillDataItem.GetCurrData.SkillValue.ToString() + GameTool.ToLanguage(1007);
                 break;
             default:
                 break;

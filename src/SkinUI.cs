@@ -70,7 +70,7 @@ public class SkinUI : UIBase
     {
         // The random unlock is disabled once every skin is owned.
         btnRandom.interactable = skinDataModule.HaveCount < skinDataModule.ListData.Count;
-        lblSkinCount.text = GameTool.ToLangeuage(1016) + "<size=50><color=#FF0000>" + skinDataModule.HaveCount + "/" + skinDataModule.ListData.Count + "</color></size>" + GameTool.ToLangeuage(1015);
+        lblSkinCount.text = GameTool.ToLanguage(1016) + "<size=50><color=#FF0000>" + skinDataModule.HaveCount + "/" + skinDataModule.ListData.Count + "</color></size>" + GameTool.ToLanguage(1015);
         for (int i = 0; i < listPageItem.Count; i++)
         {
             listPageItem[i].gameObject.SetActive(false);
@@ -186,13 +186,13 @@ public class SkinUI : UIBase
                 switch (item.Key)
                 {
                     case PlayerSkillType.Distance:
-                        SkillValueArray[index].text = "+" + item.Value + GameTool.ToLangeuage(1005);
+                        SkillValueArray[index].text = "+" + item.Value + GameTool.ToLanguage(1005);
                         break;
                     case PlayerSkillType.OffLine:
-                        SkillValueArray[index].text = "+$" + item.Value + GameTool.ToLangeuage(1006);
+                        SkillValueArray[index].text = "+$" + item.Value + GameTool.ToLanguage(1006);
                         break;
                     case PlayerSkillType.TriggerTotal:
-                        SkillValueArray[index].text = "+" + item.Value + GameTool.ToLangeuage(1007);
+                        SkillValueArray[index].text = "+" + item.Value + GameTool.ToLanguage(1007);
                         break;
                 }
                 index++;
@@ -230,13 +230,13 @@ public class SkinUI : UIBase
         PopupBoxManager.Show(new PopupBoxData
         {
             PopupBoxType = PopupBoxType.YesOrNo,
-            title = GameTool.ToLangeuage(1017),
-            info = GameTool.ToLangeuage(1018),
+            title = GameTool.ToLanguage(1017),
+            info = GameTool.ToLanguage(1018),
             num = 1,
             isRawIcon = true,
             rawIcon = GameTool.GetBallRender(skin.DataTemp.ID),
-            btnYesText = GameTool.ToLangeuage(1019),
-            btnNoText = GameTool.ToLangeuage(1010),
+            btnYesText = GameTool.ToLanguage(1019),
+            btnNoText = GameTool.ToLanguage(1010),
             btnYesEvent = () =>
             {
                 skinDataModule.OnEquipSkin(skin);

@@ -172,12 +172,12 @@ public class DataTests
     {
         List<Language_Item> rows = Load().GetLanguage_ItemModelInstance().GetAllElements();
         Assert.Equal(LanguageType.English, LanguageManager.NowLanguage);
-        Assert.All(rows, r => Assert.Equal(r.English, GameTool.ToLangeuage(r.id)));
+        Assert.All(rows, r => Assert.Equal(r.English, GameTool.ToLanguage(r.id)));
 
         rows = Load(new Dictionary<string, int> { { PlayerPrefsKey.NowLanguage, (int)LanguageType.Chinese } })
             .GetLanguage_ItemModelInstance().GetAllElements();
         Assert.Equal(LanguageType.Chinese, LanguageManager.NowLanguage);
-        Assert.All(rows, r => Assert.Equal(r.Chinese, GameTool.ToLangeuage(r.id)));
+        Assert.All(rows, r => Assert.Equal(r.Chinese, GameTool.ToLanguage(r.id)));
         // Each language of Language_Config gets its font: a named one is loaded from Resources/Font.
         foreach (Language_Config c in DataModuleManger.localModelManager.GetLanguage_ConfigModelInstance().GetAllElements())
         {
